@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// This has no members, so attaching it adds no behaviour.
+/// </summary>
+public class ArmorSelectionGUI : MonoBehaviour {
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it has no fields or methods.
+/// </summary>
+public class CharacterInventory : MonoBehaviour {
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Waypoint that also holds a fire-ball count and a wave index.
+/// </summary>
+public class WayPointFBLogic : WayPointLogic {
+
+	public int totalFireBalls;
+	public int waveThrowIndex;
+	// Use this for initialization
+	void Awake() {
+		useGUILayout = false;
+
+	}
+}

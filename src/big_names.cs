@@ -1,0 +1,423 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+using UnityEngine.UI;
+using DG.Tweening;
+
+/// <summary>
+/// Pooled image prompt that fades and scales in, holds, then fades out; isShowing stays true until
+/// the fade-out finishes.
+/// </summary>
+public class Message : MonoBehaviour, FenvotiaPool.IPooleableObject {
+	public MESSAGE_TYPE type;
+	private Image img;
+	public bool isShowing;
+
+	/// <summary>
+	/// The image starts hidden so a pooled or idle message shows nothing until ChangeMessage is
+	/// called.
+	/// </summary>
+	void Awake(){
+		img = GetComponent<Image>();
+		img.enabled = false;		
+	}
+
+	/// <summary>
+	/// Pool factory: clones this prefab under the GUI manager and returns it inactive, so the
+	/// caller must activate it before showing.
+	/// </summary>
+	public FenvotiaPool.IPooleableObject Generate(){
+		GameObject message;
+		message = GameObject.Instantiate(this.gameObject, LevelSettings.instance.guiManager.transform);
+		message.SetActive(false);
+		return message.GetComponent<Message>();
+	}
+
+	public void DestroyObject(){
+		Destroy(this.gameObject);
+	}
+
+	public void ChangeMessage(MESSAGE_TYPE t, Sprite sp, float duration = 1f, float delayInScreen = 1f, float scale = 2f, bool ignoreTimescale = false){
+		type = t;
+		img.enabled = true;
+		img.sprite = sp;
+		isShowing = true;
+		StartFadeScale(duration, delayInScreen, scale, ignoreTimescale);
+	}
+
+	/// <summary>
+	/// All three tweens start together, so delayInScreen counts from the start of the fade-in, not
+	/// its end. With duration 0.5 and delay 0.5 the fade-out begins as the fade-in ends and the
+	/// message is gone after 1 second.
+	/// </summary>
+	public void StartFadeScale(float duration, float delayInScreen, float scale, bool ignoreTimescale){
+		img.DOFade(1f, duration).SetUpdate(ignoreTimescale);
+		transform.DOScale(scale, duration).SetUpdate(ignoreTimescale);
+		// Only the fade-out calls EndMessage, so it alone decides when waiters see isShowing turn
+		// false.
+		img.DOFade(0f, duration).SetDelay(delayInScreen).OnComplete(EndMessage).SetUpdate(ignoreTimescale);
+	}
+
+	public void EndMessage(){
+		isShowing = false;
+		img.enabled = false;
+	}
+}
+
+/// <summary>
+/// Shows the battle prompts. The ready, aim and go prompts share one Message, while headshot and
+/// damage messages come from pools.
+/// </summary>
+public class MessageManager : MonoBehaviour {
+	public Sprite ready, aim, go;
+	public Sprite[] deaths;
+	public Sprite skullShot;
+	public Message generalMessage, skullShotMessage;
+	public MessageText damageMessage;
+	private FenvotiaPool.Pool<Message> skullshotMessages;
+	private FenvotiaPool.Pool<MessageText> damageMessages;
+	private Message skullshotMsg;
+	private MessageText damageMsg;
+	private Vector3 fixedPos;
+	
+	void Awake(){
+		// The scene templates are hidden after the pools are built, so only pooled copies are ever
+		// shown.
+		skullshotMessages = new FenvotiaPool.Pool<Message>(skullShotMessage);
+		skullshotMessages.SetSize(5);
+		skullShotMessage.gameObject.SetActive(false);
+
+		damageMessages = new FenvotiaPool.Pool<MessageText>(damageMessage);
+		damageMessages.SetSize(18);
+		damageMessage.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// The callback runs after the message chosen below stops showing. For LAST_WAVE and WAVES
+	/// nothing is shown, so the callback runs as soon as the shared message is idle.
+	/// </summary>
+	public void ShowMessage(MESSAGE_TYPE type, Action callback = null, Vector3 position = new Vector3(), int amount = 0, bool critical = false){
+		switch(type){
+			case MESSAGE_TYPE.READY:
+				Utils.Log("TUTORIALSTEP1: " + TutorialManager.instance.currentStep.ToString());
+				Utils.Log("CURRENTFTUESTEP1: " + PersistentDataObject.instance.GetFtueStep().ToString());
+				// Each matching tutorial step moves the saved step to its ready counterpart; a
+				// step that matches none is left unchanged.
+				if(TutorialManager.instance.currentStep.Equals(TutorialManager.TUTORIAL_STEPS.STEP4)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceReady_1);
+					AnalyticsManager.instance.FtueStepEvent();
+				}
+				else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.PulsaStartBattle_2)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceReady_2);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.PulsaStartBattle_3)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceReady_3);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.PulsaStartBattle_4)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceReady_4);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.PulsaStartBattle_5)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceReady_5);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.PulsaStartBattle_6)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceReady_6);
+					AnalyticsManager.instance.FtueStepEvent();
+				}
+				generalMessage.ChangeMessage(type, ready, 0.5f, 0.5f);
+			break;
+			case MESSAGE_TYPE.AIM:
+				generalMessage.ChangeMessage(type, aim, 0.5f, 0.3f);
+			break;
+			case MESSAGE_TYPE.GO:
+				Utils.Log("TUTORIALSTEP2: " + TutorialManager.instance.currentStep.ToString());
+				Utils.Log("CURRENTFTUESTEP2: " + PersistentDataObject.instance.GetFtueStep().ToString());
+				// Moves a ready step to its go step, so go only advances the tutorial when ready
+				// ran first in the same chain.
+				if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.ApareceReady_1)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceGo_1);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.ApareceReady_2)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceGo_2);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.ApareceReady_3)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceGo_3);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.ApareceReady_4)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceGo_4);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.ApareceReady_5)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceGo_5);
+					AnalyticsManager.instance.FtueStepEvent();
+				} else if(PersistentDataObject.instance.GetFtueStep().Equals(FTUE_STEP_NAME.ApareceReady_6)){
+					PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.ApareceGo_6);
+					AnalyticsManager.instance.FtueStepEvent();
+				}
+				generalMessage.ChangeMessage(type, go, 0.2f, 0.5f);
+			break;
+			case MESSAGE_TYPE.LAST_WAVE:
+				
+			break;
+			case MESSAGE_TYPE.WAVES:
+				
+			break;
+			case MESSAGE_TYPE.DEATHS:
+				// Passes true for ignoreTimescale so the death prompt still animates when time
+				// scale is paused or zero.
+				generalMessage.ChangeMessage(type, deaths[UnityEngine.Random.Range(0, deaths.Length)], 1f, 2f, 2f, true);
+			break;
+			case MESSAGE_TYPE.SKULLSHOT:
+				// Viewport coordinates run from 0 to 1. Subtracting 0.5 centres them, and
+				// multiplying by the canvas size gives a local position, assuming the pool parent
+				// is centred. Viewport (0.75, 0.5) on a 1000x600 canvas gives (250, 0).
+				fixedPos = LevelSettings.instance.gameCamera.WorldToViewportPoint(position);
+				fixedPos.x -= 0.5f;
+				fixedPos.y -= 0.5f;
+				skullshotMsg = skullshotMessages.Take();
+				skullshotMsg.gameObject.transform.localPosition = new Vector3(fixedPos.x * LevelSettings.instance.guiManager.canvasRect.width, fixedPos.y * LevelSettings.instance.guiManager.canvasRect.height, 0f);
+				skullshotMsg.gameObject.SetActive(true);
+				skullshotMsg.ChangeMessage(type, skullShot, 0.3f, 1f, 1.2f);
+			break;
+			case MESSAGE_TYPE.DAMAGE:
+				// Damage numbers are skipped once the player is dead. damageMsg then still holds
+				// the previous message, so the wait below may watch an older one.
+				if(!LevelSettings.instance.characterController.IsDead()){
+					fixedPos = LevelSettings.instance.gameCamera.WorldToViewportPoint(position);
+					fixedPos.x -= 0.5f;
+					fixedPos.y -= 0.5f;
+					damageMsg = damageMessages.Take();
+					damageMsg.gameObject.transform.localPosition = new Vector3(fixedPos.x * LevelSettings.instance.guiManager.canvasRect.width, fixedPos.y * LevelSettings.instance.guiManager.canvasRect.height, 0f);
+					damageMsg.gameObject.SetActive(true);
+					damageMsg.ChangeMessage(type, amount, 0.3f, 1f, critical);
+				}
+			break;		
+		}
+		// Picks the object to wait on. The pooled object is only released back to its pool after
+		// it stops showing.
+		if(type.Equals(MESSAGE_TYPE.SKULLSHOT)){
+			StartCoroutine(WaitForMessageEnd(skullshotMsg, callback));
+		} else if(type.Equals(MESSAGE_TYPE.DAMAGE)){
+			StartCoroutine(WaitForMessageTextEnd(damageMsg, callback));
+		} else {
+			StartCoroutine(WaitForMessageEnd(generalMessage, callback));
+		}
+	}
+
+	/// <summary>
+	/// Polls once per frame until the fade-out ends. Pooled messages are released only if their
+	/// type is still SKULLSHOT.
+	/// </summary>
+	IEnumerator WaitForMessageEnd(Message msg, Action callback){
+		WaitForEndOfFrame messageWaitTime = new WaitForEndOfFrame();		
+		while(msg.isShowing){
+			yield return messageWaitTime;
+		}
+		if(msg.type.Equals(MESSAGE_TYPE.SKULLSHOT)){
+			skullshotMessages.Release(msg);
+		}		
+		if(callback != null)
+			callback();
+	}
+
+	IEnumerator WaitForMessageTextEnd(MessageText msg, Action callback){
+		WaitForEndOfFrame messageWaitTime = new WaitForEndOfFrame();		
+		while(msg.isShowing){
+			yield return messageWaitTime;
+		}
+		if(msg.type.Equals(MESSAGE_TYPE.DAMAGE)){
+			damageMessages.Release(msg);
+		}		
+		if(callback != null)
+			callback();
+	}
+
+	/// <summary>
+	/// Chains ready, aim and go through callbacks; the player's state becomes READY only after the
+	/// go prompt ends.
+	/// </summary>
+	public void NextMessageAction(MESSAGE_TYPE msg){
+		switch(msg){
+			case MESSAGE_TYPE.READY:
+				ShowMessage(MESSAGE_TYPE.READY,()=>{
+					NextMessageAction(MESSAGE_TYPE.AIM);
+				});				
+			break;
+			case MESSAGE_TYPE.AIM:
+				ShowMessage(MESSAGE_TYPE.AIM,()=>{
+					NextMessageAction(MESSAGE_TYPE.GO);
+				});				
+			break;
+			case MESSAGE_TYPE.GO:
+				ShowMessage(MESSAGE_TYPE.GO,()=>{
+					LevelSettings.instance.characterController.ChangeState(CHARACTER_STATE.READY);
+				});
+			break;
+			case MESSAGE_TYPE.LAST_WAVE:
+			
+			break;
+			case MESSAGE_TYPE.WAVES:
+			
+			break;
+			case MESSAGE_TYPE.DEATHS:
+			
+			break;
+			case MESSAGE_TYPE.SKULLSHOT:
+			
+			break;
+			case MESSAGE_TYPE.DAMAGE:
+			
+
+			break;			
+		}
+	}
+}
+
+/// <summary>
+/// Pooled floating damage number that drifts up and fades out, with larger coloured text for
+/// critical hits.
+/// </summary>
+public class MessageText : MonoBehaviour, FenvotiaPool.IPooleableObject {
+	private Text txt;
+	public MESSAGE_TYPE type;
+	public bool isShowing;
+	public Color criticalColor;
+
+	void Awake(){
+		txt = GetComponent<Text>();
+		txt.enabled = false;
+	}
+
+	public FenvotiaPool.IPooleableObject Generate(){
+		GameObject message;
+		message = GameObject.Instantiate(this.gameObject, LevelSettings.instance.guiManager.transform);
+		message.SetActive(false);
+		return message.GetComponent<MessageText>();
+	}
+
+	public void DestroyObject(){
+		Destroy(this.gameObject);		
+	}
+
+	public void ChangeMessage(MESSAGE_TYPE t, int amount, float duration = 1f, float delayInScreen = 1f, bool critical = false, bool ignoreTimescale = false){
+		type = t;
+		txt.enabled = true;
+		txt.text = amount.ToString();
+		isShowing = true;
+		if(critical){
+			txt.fontSize = 100;
+			txt.color = criticalColor;
+		} else {
+			txt.fontSize = 60;
+			txt.color = Color.white;
+		}
+		StartFade(duration, delayInScreen, ignoreTimescale, critical);
+	}
+
+	/// <summary>
+	/// The rise and fade-out share the same delay as the fade-in. The upward moves run on scaled
+	/// time no matter what ignoreTimescale says.
+	/// </summary>
+	public void StartFade(float duration, float delayInScreen, bool ignoreTimescale, bool critical){
+		txt.DOFade(1f, duration).SetUpdate(ignoreTimescale).SetEase(Ease.Flash);
+		txt.DOFade(0f, duration).SetDelay(delayInScreen).OnComplete(EndMessage).SetUpdate(ignoreTimescale);
+		txt.transform.DOMoveY(txt.transform.position.y+1f, duration);	
+		txt.transform.DOMoveY(txt.transform.position.y+4f, duration).SetDelay(delayInScreen);		
+		if(critical){
+			// Critical hits pop to twice the size for 0.2 s, then shrink back over the next 0.2 s.
+			txt.transform.DOScale(2f, 0.2f).SetEase(Ease.InOutFlash);
+			txt.transform.DOScale(1f, 0.2f).SetEase(Ease.InOutFlash).SetDelay(0.2f);
+		}		
+	}
+
+	public void EndMessage(){		
+		isShowing = false;
+		txt.enabled = false;	
+	}
+}
+
+[RequireComponent(typeof(TowerAttack))]
+public class TowerUpgrade : GachaItem {
+	private TowerAttack towerAttack;
+	private ItemInfo itemInfo;
+
+	public TowerAttack[] towerAttacksImprove;
+	public float[] damageImprove;
+
+	void Awake(){
+		if(towerAttack == null){
+			towerAttack = GetComponent<TowerAttack>();
+		}
+		if(itemInfo == null){
+			itemInfo = GetComponent<ItemInfo>();
+		}
+	}
+
+	/// <summary>
+	/// Getting the first card unlocks the element. Crossing amountNeeded in this call adds one
+	/// upgradeable count, once per crossing.
+	/// </summary>
+	public override void AddCards(int amount){
+		if(itemInfo == null){
+			itemInfo = GetComponent<ItemInfo>();
+		}
+		if(amountInfo.amount == 0){
+			ElementsStore.instance.UnlockElement(itemInfo.previewElementType);
+		}
+		if(amountInfo.amount < amountInfo.amountNeeded && (amountInfo.amount + amount) >= amountInfo.amountNeeded){
+			GachaManager.instance.AddUpgradeableCard(GachaManager.ITEM_TYPES.TOWERS);
+		}
+		base.AddCards(amount);
+	}
+
+	public override void UpgradeItem(GachaManager.LEVELS lvl){
+		if(towerAttack == null){
+			towerAttack = GetComponent<TowerAttack>();
+		}
+		if(itemInfo == null){
+			itemInfo = GetComponent<ItemInfo>();
+		}
+		PersistentDataObject.instance.SetString(STRING_PARAMS.itemType, "TORRE");
+		// The name is recorded with the level before the upgrade, since level is only set after
+		// base.UpgradeItem.
+		PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, (level.ToString() + "-" + towerAttack.damage.damageType).ToString());
+		base.UpgradeItem(lvl);
+		towerAttack.damage.damage = GachaManager.instance.GetTowerUpgrade(lvl, itemInfo);
+		// Each extra attack's damage is the new base damage times its factor, rounded. A base of
+		// 10 with a factor of 1.5 gives 15. towerAttacksImprove must be at least as long as
+		// damageImprove.
+		for (int i = 0; i < damageImprove.Length; i++)
+		{
+			towerAttacksImprove[i].damage.damage = Mathf.RoundToInt(towerAttack.damage.damage * damageImprove[i]);
+		}
+		level = lvl;
+		RemoveCards();
+		amountInfo.amountNeeded = GachaManager.instance.GetCardAmountNeeded(this);
+		// After spending cards, the item stops counting as upgradeable if the cards left fall
+		// below the new requirement.
+		if(amountInfo.amount < amountInfo.amountNeeded){
+			GachaManager.instance.RemoveUpgradeableCard(GachaManager.ITEM_TYPES.TOWERS);
+		}
+	}
+
+	/// <summary>
+	/// On load, an item that already has enough cards is counted as upgradeable and its damage is
+	/// rebuilt from the saved level.
+	/// </summary>
+	public override void SetValues(GameData.ItemGacha itemGacha){
+		base.SetValues(itemGacha);
+		if((amountInfo.amount >= amountInfo.amountNeeded)){
+			GachaManager.instance.AddUpgradeableCard(GachaManager.ITEM_TYPES.TOWERS);
+		}
+		if(towerAttack == null){
+			towerAttack = GetComponent<TowerAttack>();
+		}
+		if(itemInfo == null){
+			itemInfo = GetComponent<ItemInfo>();
+		}
+		towerAttack.damage.damage = GachaManager.instance.GetTowerUpgrade(itemGacha.level, itemInfo);
+		for (int i = 0; i < damageImprove.Length; i++)
+		{
+			towerAttacksImprove[i].damage.damage = Mathf.RoundToInt(towerAttack.damage.damage * damageImprove[i]);
+		}
+	}
+}
