@@ -1,19 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// Bow item. Its stats are applied to arrow damage, stamina and aim sway.
+/// Bow item. Its level's damage bonus is added to its arrows' damage, and its offsets and sway
+/// shape the shot.
 /// </summary>
-public class Bow : Item
+public class Bow : MonoBehaviour
 {
+		public ELEMENT_TYPE type;
 		/// <summary>
-		/// Looked up from ArmoryInfoController on every read.
+		/// Extra damage of the bow's level, set by BowUpgrade.
 		/// </summary>
-		public int performanceDamage {
-				get {
-						int result = ArmoryInfoController.Instance.GetDamage (type);
-						return result;
-				}
-		}
+		[HideInInspector]
+		public int damageImprove;
 		[SerializeField]
 		public BowShotModify bowShowModify;
 		[SerializeField]
@@ -38,35 +36,15 @@ public class Bow : Item
 		{
 				useGUILayout = false;
 		}
-		//Methods\\
-		public virtual void powerUp (StaminaLogic sl)
-		{
-				sl.SetBowImprove (this.improveRechargeStamina, this.improveCostStamina);
-		}
-
-		public virtual void powerDown (CharacterIAController c)
-		{
-
-		}
-
 		/// <summary>
-		/// Changes the passed Damage in place. The base bonus always applies, and only the branch
-		/// matching the damage type adds its extra.
+		/// Changes the passed Damage in place. The level bonus always applies, and explosive
+		/// damage gets the bow's explosive bonus too.
 		/// </summary>
 		public virtual void addDamage (Damage d)
 		{
-				d.damage += performanceDamage;
-				if (d.type == Damage.TYPE.EXPLOSIVE) {
+				d.damage += damageImprove;
+				if (d.damageType == Damage.DAMAGE_TYPE.EXPLOSIVE) {
 						d.damage += bonusBow.bonusExplosiveDamage;
-				} else if (d.type == Damage.TYPE.ICE) {
-						d.timeTotalEffect += bonusBow.bonusTimeEffectIce;
-				} else if (d.type == Damage.TYPE.POISON) {
-						// Poison also gets the bow's damage through SetBonusForBow, on top of the
-						// flat add above.
-						d.SetBonusForBow (this.performanceDamage);
-						d.timeTotalEffect += bonusBow.bonusTimeEffectPoison;
-				} else if (d.type == Damage.TYPE.STUN) {
-						d.timeTotalEffect += bonusBow.bonusTimeEffectStun;
 				}
 		}
 

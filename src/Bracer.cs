@@ -1,7 +1,11 @@
 using UnityEngine;
 
-public class Bracer : Item
+/// <summary>
+/// Bracer item. Its skill can be used when reloaded; using it starts the reload again.
+/// </summary>
+public class Bracer : MonoBehaviour
 {
+		public ELEMENT_TYPE type;
 		public int performanceArmor = 1;
 		public bool hasSkill;
 		public float reloadTimeSkill;
@@ -19,25 +23,33 @@ public class Bracer : Item
 				// Starting at the full reload time makes the skill ready from the start.
 				currentTimeReload = reloadTimeSkill;
 				bracerSkill = GetComponent<Skill>();
+				if (bracerSkill != null) {
+						bracerSkill.Init ();
+				}
 		}
 
-		public virtual void powerUp (CharacterIAController c)
+		/// <summary>
+		/// The level's power, set by BracerUpgrade.
+		/// </summary>
+		public void UpdatePower (int power)
 		{
-				c.armor = this.performanceArmor;
+				this.performanceArmor = power;
 		}
 
-		public virtual void powerDown (CharacterIAController c)
+		/// <summary>
+		/// Runs the skill when it has one and is reloaded; a use counts for the bracer quests.
+		/// </summary>
+		public virtual bool ActiveSkills ()
 		{
-				// Clears armour to 0 whatever it was before powerUp.
-				c.armor = 0f;
-		}
-
-		public virtual void ActiveSkills ()
-		{
+				if (!hasSkill || reloadingSkill) {
+						return false;
+				}
 				reloadingSkill = true;
 				currentTimeReload = 0f;
 
 				EffectSkill ();
+				QuestManager.instance.CastUseBracer (type);
+				return true;
 		}
 
 		public void SetImproveByBow (float f)

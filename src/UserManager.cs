@@ -629,8 +629,8 @@ public class UserManager : MonoBehaviour
 		LevelSettings.instance.guiManager.UpdateArrowAmount(index, selectedArrows[index].amount);
 	}
 
-	public bool CheckPrizes(BASE_TYPE type){
-		if(type.Equals(BASE_TYPE.TOWER)){
+	public bool CheckPrizes(BaseElementPanel.BASE_TYPE type){
+		if(type.Equals(BaseElementPanel.BASE_TYPE.TOWER)){
 			for(int i = 0; i < towers.Count; i++){
 				if(ElementsStore.instance.GetTower(towers[i].type).state.Equals(ELEMENT_STATE.UNLOCKED) && towers[i].prize <= ectoplasm){
 					return true;

@@ -1,0 +1,1 @@
+public enum ELEMENT_STATE { LOCKED, UNLOCKED }

@@ -1,0 +1,120 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The menu screen: its panels and the sounds they share. On a new profile it goes straight to
+/// the tutorial battle; coming back from a battle it shows the player's profile again.
+/// </summary>
+public class GUIManagerMenu : MonoBehaviour
+{
+    public static GUIManagerMenu instance;
+
+    [Header("Panels")]
+    public PlayerInfoPanel playerInfoPanelScript;
+    public QuestPanel questPanelScript;
+    public BuyMorePanel buyMorePanelScript;
+    public ChestPanel chestPanelScript;
+    public ShopPanel shopPanelScript;
+    public EquipmentPanel equipmentPanelScript;
+    public LevelSelectedPanel levelSelectedPanelScript;
+    public GameObject levelSelectedPanel;
+    public GameObject settingsPanel;
+    public GameObject questsPanel;
+    public GameObject buyMorePanel;
+    public GameObject adBlocker;
+    public GameObject canClaimIcon;
+    public LoadingScreenInit loadingScreen;
+
+    [Header("Player level")]
+    public Text playerLevelText;
+    public Text starsText;
+    public Image starsFill;
+
+    [Header("Sounds")]
+    public AudioClip backSound;
+    public AudioClip closeSound;
+    public AudioClip openPanelSound;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void Start()
+    {
+        UserManager user = UserManager.instance;
+        playerInfoPanelScript.UpdateGoldAmount(user.GetGold());
+        playerInfoPanelScript.UpdateGemsAmount(user.GetGems());
+        playerInfoPanelScript.UpdateEnergyAmount(user.GetEnergy(), user.playerLevels[user.level].energy);
+        if (user.IsFullEnergy())
+            playerInfoPanelScript.DeactivateEnergyTimer();
+        else
+            playerInfoPanelScript.ActivateEnergyTimer();
+        UpdatePlayerLevel(user.level, user.currentStars, user.starLevels[user.level]);
+
+        // The first battle is the tutorial's; the menu part of the tutorial comes after it.
+        if (!GameManager.instance.tutorialDone && TutorialManager.instance.currentStep < TutorialManager.TUTORIAL_STEPS.STEP15)
+        {
+            loadingScreen.gameObject.SetActive(true);
+        }
+    }
+
+    public void UpdatePlayerLevel(int level, int stars, int starsNeeded)
+    {
+        playerLevelText.text = (level + 1).ToString();
+        starsText.text = stars + "/" + starsNeeded;
+        starsFill.fillAmount = starsNeeded > 0 ? Mathf.Clamp01((float)stars / starsNeeded) : 1f;
+    }
+
+    /// <summary>Map and skull chests come without the two video offers; quest chests have them.</summary>
+    public void OpenChestPanel(GachaManager.CHEST_TYPES type, bool extraItemVideo = true, bool multiplyGoldVideo = true)
+    {
+        if (LevelManager.instance != null)
+        {
+            LevelManager.instance.SaveChests();
+        }
+        chestPanelScript.Open(type, extraItemVideo, multiplyGoldVideo);
+    }
+
+    public void OpenShopPanel(ShopPanel.ZONE zone)
+    {
+        SoundManager.instance.PlayClip(openPanelSound, false);
+        shopPanelScript.Open(zone);
+    }
+
+    public void OpenBuyMore()
+    {
+        buyMorePanel.SetActive(true);
+    }
+
+    public void CloseBuyMore()
+    {
+        buyMorePanel.SetActive(false);
+    }
+
+    public void OpenAdBlocker()
+    {
+        adBlocker.SetActive(true);
+    }
+
+    public void CloseAdBlocker()
+    {
+        adBlocker.SetActive(false);
+    }
+
+    public void CloseLevelSelectedPanel()
+    {
+        levelSelectedPanel.SetActive(false);
+    }
+
+    public void CloseSettingsPanel()
+    {
+        SoundManager.instance.PlayClip(closeSound, false);
+        settingsPanel.SetActive(false);
+    }
+
+    public void HideQuestsPanel()
+    {
+        questsPanel.SetActive(false);
+    }
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>During the action phase the tower hits the nearest enemy in range at its pace; its kills count for the tower quests.</summary>
+public class TowerAttack : MonoBehaviour
+{
+    public Damage damage;
+    public float range = 10f;
+    public float attackInterval = 1f;
+
+    private float timer;
+
+    void Update()
+    {
+        if (!LevelSettings.instance.stageInfo.IsAction())
+        {
+            return;
+        }
+        timer += Time.deltaTime;
+        if (timer < attackInterval)
+        {
+            return;
+        }
+        EnemyController target = null;
+        float best = range;
+        foreach (EnemyController enemy in FindObjectsOfType<EnemyController>())
+        {
+            float distance = Vector3.Distance(enemy.transform.position, transform.position);
+            if (!enemy.IsDead() && distance <= best)
+            {
+                best = distance;
+                target = enemy;
+            }
+        }
+        if (target == null)
+        {
+            return;
+        }
+        timer = 0;
+        if (target.GetDamage(damage.damage, false, damage.damageType))
+        {
+            QuestManager.instance.CastDeadTower(GetComponent<Towers>().type);
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game through the host's scene setup in a folder of its own, and drives it with the
+/// host's typed commands.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly StringWriter output = new StringWriter();
+    protected readonly Commands host;
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataDir);
+        Environment.SetEnvironmentVariable("ADS_FILL", null);
+        Environment.SetEnvironmentVariable("INTERNET_REACHABLE", null);
+        EngineLoop.Reset();
+        UnityEngine.Debug.errors.Clear();
+        UnityEngine.Random.InitState(7);
+        host = new Commands(output);
+    }
+
+    protected void Start() => Game.Start();
+
+    /// <summary>Quits and starts again on the same saved data.</summary>
+    protected void Restart()
+    {
+        EngineLoop.Reset();
+        Game.Start();
+    }
+
+    /// <summary>
+    /// A profile past the tutorial, as the tutorial leaves it: a second bow and bracer unlocked,
+    /// the tutorial done and saved. Starts on it.
+    /// </summary>
+    protected void StartVeteran()
+    {
+        Start();
+        UserManager.instance.bows[1].GetComponent<GachaItem>().AddCards(1);
+        UserManager.instance.bracers[1].GetComponent<GachaItem>().AddCards(1);
+        GameManager.instance.TutorialDone();
+        GameManager.instance.UpdateGameInfo();
+        Restart();
+    }
+
+    protected void Run(params string[] lines)
+    {
+        foreach (string line in lines) host.Run(line);
+    }
+
+    protected static GameObject Find(string path) => Commands.Find(path);
+    protected static string TextOf(string path) => Find(path).GetComponent<Text>().text;
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+    }
+}
