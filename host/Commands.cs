@@ -18,7 +18,7 @@ namespace Host
     {
         public const string Help =
             "wait SECONDS | frames N | click PATH | toggle PATH on|off | touch X Y | drag X1 Y1 X2 Y2 | release | show [PATH] | language CODE | quit\n" +
-            "PATH is an object's name, or its path from the root (Canvas/SettingsPanel/CloseButton); only active objects count.";
+            "PATH is an object's name or a path of names (SettingsPanel/CloseButton); only active objects count.";
 
         readonly TextWriter output;
         bool touching;
@@ -55,16 +55,17 @@ namespace Host
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        /// <summary>The active object at a path from a root, or the first active one with that name.</summary>
+        /// <summary>The first active object with that name, or at that path of names (its first
+        /// name may be any object's, not only a root's).</summary>
         public static GameObject Find(string path)
         {
-            IEnumerable<GameObject> all = Roots().SelectMany(r => Descendants(r.transform)).Select(t => t.gameObject);
-            if (!path.Contains('/')) return all.FirstOrDefault(g => g.name == path && g.activeInHierarchy);
             string[] parts = path.Split('/');
-            foreach (GameObject root in Roots().Where(r => r.name == parts[0] && r.activeInHierarchy))
+            string rest = string.Join("/", parts.Skip(1));
+            foreach (Transform t in Roots().SelectMany(r => Descendants(r.transform)))
             {
-                Transform t = root.transform.Find(string.Join("/", parts.Skip(1)));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                if (t.name != parts[0] || !t.gameObject.activeInHierarchy) continue;
+                Transform found = parts.Length == 1 ? t : t.Find(rest);
+                if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
             }
             return null;
         }
