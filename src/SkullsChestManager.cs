@@ -114,7 +114,7 @@ public class SkullsChestManager : MonoBehaviour
         Utils.Log(System.DateTime.Now.ToString());
         Utils.Log(GameManager.instance.nextSkullChestUnlock.ToString());
 
-        if(skullsGained > 0 || !GameManager.instance.firstSkullChestOpened || System.DateTime.Compare(unlockTime, GameManager.instance.nextSkullChestUnlock) >= 0)
+        if(skullsGained > 0 || !GameManager.instance.firstSkullChestOpened || System.DateTime.Compare(System.DateTime.Now, GameManager.instance.nextSkullChestUnlock) >= 0)
         {
             Utils.Log("SkullChestUnlocked");
             AddSkulls(GameManager.instance.skullsGained);
