@@ -79,7 +79,8 @@ namespace Host
             foreach (Transform c in t) foreach (Transform d in Descendants(c)) yield return d;
         }
 
-        /// <summary>A tap on a button, handled in a frame as the event system would.</summary>
+        /// <summary>A tap on a button, handled in a frame as the event system would, and one more
+        /// frame for what it starts to show.</summary>
         public void Click(string path)
         {
             GameObject go = Find(path);
@@ -87,8 +88,12 @@ namespace Host
             if (go == null) output.WriteLine("no active object '" + path + "'");
             else if (button == null) output.WriteLine("'" + path + "' is not a button");
             else if (!button.interactable) output.WriteLine("'" + path + "' is not interactable");
-            else if (Blocked(go)) output.WriteLine("'" + path + "' is covered by the tutorial");
-            else EngineLoop.Step(() => button.onClick.Invoke());
+            else if (TutorialBlockers.Covers(go)) output.WriteLine("'" + path + "' is covered by the tutorial");
+            else
+            {
+                EngineLoop.Step(() => button.onClick.Invoke());
+                EngineLoop.Frames(1);
+            }
         }
 
         public void Toggle(string path, bool on)
@@ -99,7 +104,6 @@ namespace Host
         }
 
         /// <summary>Tutorial blockers cover the controls the tutorial does not ask for.</summary>
-        public static Func<GameObject, bool> Blocked = go => false;
 
         public void Press(float x, float y)
         {
@@ -147,7 +151,7 @@ namespace Host
             {
                 switch (c)
                 {
-                    case Text text: sb.Append(" \"").Append(Escape(text.text)).Append('"'); break;
+                    case Text text: sb.Append(text.enabled ? " \"" + Escape(text.text) + "\"" : " [text hidden]"); break;
                     case TMP_Text mesh: sb.Append(" \"").Append(Escape(mesh.text)).Append('"'); break;
                     case Button button: sb.Append(button.interactable ? " [button]" : " [button, not interactable]"); break;
                     case Toggle toggle: sb.Append(toggle.isOn ? " [on]" : " [off]"); break;

@@ -382,7 +382,7 @@ namespace Host
                     field.SetValue(blockers, Node(field.Name, set.transform, false));
                 tutorial.blockers.Add(blockers);
             }
-            tutorial.hand = Node("Hand", root.transform, false);
+            tutorial.hand = Button("Hand", root.transform, TutorialFlow.HandTapped, false).gameObject;
             tutorial.handImage = Picture("HandImage", tutorial.hand.transform, "hand").gameObject;
             tutorial.tutorialCamera = Node("TutorialCamera", root.transform, false);
             tutorial.handPositionsPhone = HandPositions(root, "Phone");

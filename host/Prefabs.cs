@@ -42,7 +42,7 @@ namespace Host
             quests.Add(MakeQuest<BracersQuest>(QuestManager.QUEST_TYPES.QUEST_BRACERS));
             projectile = MakeProjectile();
             foreach (var e in SceneData.Enemies) enemies.Add(MakeEnemy(e.type, e.health, e.speed, e.stopDistance, e.throwDistance, e.ectoplasm));
-            tutorial = MakeLevel("Tutorial", SceneData.Tutorial);
+            tutorial = MakeLevel("Tutorial", SceneData.Tutorial, towerBasesOnly: true);
             for (int i = 0; i < SceneData.Levels.Length; i++) levels.Add(MakeLevel("Level" + (i + 1), SceneData.Levels[i]));
         }
 
@@ -203,13 +203,15 @@ namespace Host
             return enemy;
         }
 
-        LevelSettings.LevelInfo MakeLevel(string name, SceneData.LevelData data)
+        /// <summary>The tutorial's battle has tower bases only: its first steps build a tower.</summary>
+        LevelSettings.LevelInfo MakeLevel(string name, SceneData.LevelData data, bool towerBasesOnly = false)
         {
             StageInfo stage = Node(name + "Stage", root.transform).AddComponent<StageInfo>();
             foreach (SceneData.WaveData w in data.Waves)
                 stage.waves.Add(new StageInfo.Wave
                 {
                     ectoplasm = w.Ectoplasm,
+                    spawnInterval = w.Interval,
                     enemies = w.Enemies.Select(e => new TutorialManager.EnemyInfo { enemy = e.enemy, level = e.level }).ToList()
                 });
             for (int i = 0; i < SceneData.SpawnX.Length; i++)
@@ -222,6 +224,7 @@ namespace Host
             for (int i = 0; i < SceneData.Bases.Length; i++)
             {
                 var b = SceneData.Bases[i];
+                if (towerBasesOnly && b.kind != BaseElementPanel.BASE_TYPE.TOWER) continue;
                 GameObject go = Node("Base" + i, bases.transform, new Vector3(b.x, 0, b.z));
                 go.tag = "BaseElement";
                 go.AddComponent<BaseElement>().baseType = b.kind;

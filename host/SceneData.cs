@@ -31,8 +31,8 @@ namespace Host
         public class TowerData { public ELEMENT_TYPE First; public Damage.DAMAGE_TYPE Element; public int[] Prizes; public float[] DamageImprove; public float Range; }
         public static readonly TowerData[] Towers =
         {
-            new TowerData { First = ELEMENT_TYPE.TOWER_FIRE1, Element = Damage.DAMAGE_TYPE.FIRE, Prizes = new[] { 30, 40, 60, 80 }, DamageImprove = new[] { 1.5f, 2f, 3f }, Range = 12f },
-            new TowerData { First = ELEMENT_TYPE.TOWER_ELECTRIC1, Element = Damage.DAMAGE_TYPE.ELECTRIC, Prizes = new[] { 35, 45, 65, 90 }, DamageImprove = new[] { 1.5f, 2f, 3f }, Range = 10f },
+            new TowerData { First = ELEMENT_TYPE.TOWER_FIRE1, Element = Damage.DAMAGE_TYPE.FIRE, Prizes = new[] { 30, 40, 60, 80 }, DamageImprove = new[] { 1.5f, 2f, 3f }, Range = 8f },
+            new TowerData { First = ELEMENT_TYPE.TOWER_ELECTRIC1, Element = Damage.DAMAGE_TYPE.ELECTRIC, Prizes = new[] { 35, 45, 65, 90 }, DamageImprove = new[] { 1.5f, 2f, 3f }, Range = 7f },
         };
         public static readonly (ELEMENT_TYPE type, int prize)[] Strategics =
         {
@@ -91,13 +91,14 @@ namespace Host
 
         // Battles: each level's waves (enemy kind and level) with the ectoplasm each construction
         // phase gives, the gold and stars for winning, and item cards.
-        public class WaveData { public (ELEMENT_TYPE enemy, EnemyController.ENEMY_LEVEL level)[] Enemies; public int Ectoplasm; }
+        public class WaveData { public (ELEMENT_TYPE enemy, EnemyController.ENEMY_LEVEL level)[] Enemies; public int Ectoplasm; public float Interval = 2f; }
         public class LevelData { public WaveData[] Waves; public int Gold, Stars; public (ELEMENT_TYPE type, int amount)[] Items; }
         static WaveData Wave(int ectoplasm, params ELEMENT_TYPE[] enemies) =>
             new WaveData { Ectoplasm = ectoplasm, Enemies = System.Array.ConvertAll(enemies, e => (e, EnemyController.ENEMY_LEVEL.LVL1)) };
+        static WaveData SlowWave(float interval, WaveData wave) { wave.Interval = interval; return wave; }
         public static readonly LevelData Tutorial = new LevelData
         {
-            Waves = new[] { Wave(40, ELEMENT_TYPE.ENEMY_BRUJO), Wave(40, ELEMENT_TYPE.ENEMY_BRUJO, ELEMENT_TYPE.ENEMY_ASESINO) },
+            Waves = new[] { SlowWave(8f, Wave(40, ELEMENT_TYPE.ENEMY_BRUJO, ELEMENT_TYPE.ENEMY_BRUJO)), Wave(40, ELEMENT_TYPE.ENEMY_BRUJO, ELEMENT_TYPE.ENEMY_ASESINO) },
             Gold = 100, Stars = 1, Items = new[] { (ELEMENT_TYPE.BOW_HUNTER, 1), (ELEMENT_TYPE.BRACER_ELVEN, 1), (ELEMENT_TYPE.STRATEGIC_BARRICADE, 1) },
         };
         public static readonly LevelData[] Levels =
@@ -122,7 +123,7 @@ namespace Host
         public static readonly float[] SpawnX = { 0f, -2f, 2f };
         public static readonly (float x, float z, BaseElementPanel.BASE_TYPE kind)[] Bases =
         {
-            (-4f, 12f, BaseElementPanel.BASE_TYPE.TOWER), (4f, 12f, BaseElementPanel.BASE_TYPE.TOWER), (3f, 16f, BaseElementPanel.BASE_TYPE.STRATEGIC),
+            (-4f, 12f, BaseElementPanel.BASE_TYPE.TOWER), (4f, 12f, BaseElementPanel.BASE_TYPE.TOWER), (1.5f, 16f, BaseElementPanel.BASE_TYPE.STRATEGIC),
         };
 
         // Camera and screen layout of the battle.

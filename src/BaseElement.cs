@@ -19,6 +19,10 @@ public class BaseElement : MonoBehaviour
         BaseElementPanel panel = baseType == BaseElementPanel.BASE_TYPE.TOWER ? gui.towerPanel : gui.strategicPanel;
         panel.baseElement = this;
         panel.gameObject.SetActive(true);
+        if (baseType == BaseElementPanel.BASE_TYPE.STRATEGIC)
+        {
+            TutorialFlow.NextBarricade(TutorialManager.TUTORIAL_STEPS.BARRICADE_STEP1);
+        }
     }
 
     public void ConstructTower(Towers towerPrefab)
@@ -30,6 +34,7 @@ public class BaseElement : MonoBehaviour
         tower.SendAnalytics();
         AnalyticsManager.instance.TowerConstructed();
         gameObject.SetActive(false);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP2);
     }
 
     public void ConstructStrategic(StrategicObject strategicPrefab)
@@ -38,6 +43,7 @@ public class BaseElement : MonoBehaviour
         strategic = Instantiate(strategicPrefab, transform.position, Quaternion.identity);
         strategic.baseElement = this;
         gameObject.SetActive(false);
+        TutorialFlow.NextBarricade(TutorialManager.TUTORIAL_STEPS.BARRICADE_STEP2);
     }
 
     public void Free()

@@ -104,5 +104,6 @@ public class ChestPanel : MonoBehaviour
     {
         SoundManager.instance.PlayClip(GUIManagerMenu.instance.closeSound, false);
         gameObject.SetActive(false);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP17);
     }
 }

@@ -27,6 +27,13 @@ public class EquipmentPanel : MonoBehaviour
     {
         EnsureBasicArrow();
         Refresh();
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP21);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP27);
+    }
+
+    void OnDisable()
+    {
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP25);
     }
 
     /// <summary>The quiver always starts with the basic arrow.</summary>
@@ -102,6 +109,7 @@ public class EquipmentPanel : MonoBehaviour
         GameManager.instance.UpdateGameInfo();
         SoundManager.instance.PlayClip(selectSound, false);
         Preview(bow.gameObject);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP30);
     }
 
     public void SelectBracer(int index)
@@ -116,6 +124,7 @@ public class EquipmentPanel : MonoBehaviour
         GameManager.instance.UpdateGameInfo();
         SoundManager.instance.PlayClip(selectSound, false);
         Preview(bracer.gameObject);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP32);
     }
 
     /// <summary>Shows an item's name, description, level and cards.</summary>
@@ -125,6 +134,7 @@ public class EquipmentPanel : MonoBehaviour
         preview.UpdateElementInfo(element.GetComponent<ItemInfo>());
         levelText.text = ((int)selectedItem.level + 1).ToString();
         cardsText.text = GachaManager.instance.IsMaxLevel(selectedItem) ? "MAX" : selectedItem.amountInfo.amount + "/" + selectedItem.amountInfo.amountNeeded;
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP22);
     }
 
     /// <summary>Upgrades the previewed item when it has the cards; otherwise the upgrade is refused.</summary>
@@ -144,6 +154,7 @@ public class EquipmentPanel : MonoBehaviour
 
     public void GoToBattle()
     {
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP34);
         GUIManagerMenu.instance.levelSelectedPanelScript.Play();
     }
 }

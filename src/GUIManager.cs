@@ -116,6 +116,12 @@ public class GUIManager : MonoBehaviour
             return;
         }
         LevelSettings.instance.characterController.ChangeArrow(index);
+        if (index > 0 && TutorialFlow.At(TutorialManager.TUTORIAL_STEPS.STEP8))
+        {
+            PersistentDataObject.instance.SetFtueStep(FTUE_STEP_NAME.PulsaX5);
+            AnalyticsManager.instance.FtueStepEvent();
+            TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP8);
+        }
     }
 
     public void SetBracer(Bracer bracer)
@@ -167,6 +173,8 @@ public class GUIManager : MonoBehaviour
 
     public void StartWave()
     {
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP3);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP13);
         LevelSettings.instance.stageInfo.StartAction();
     }
 
@@ -259,6 +267,7 @@ public class GUIManager : MonoBehaviour
     /// </summary>
     public void BackToMenu()
     {
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP15);
         if (GameManager.instance.tutorialDone)
         {
             loadingScreen.sceneToLoad = menuScene;

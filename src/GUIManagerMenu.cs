@@ -74,12 +74,14 @@ public class GUIManagerMenu : MonoBehaviour
             LevelManager.instance.SaveChests();
         }
         chestPanelScript.Open(type, extraItemVideo, multiplyGoldVideo);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP16);
     }
 
     public void OpenShopPanel(ShopPanel.ZONE zone)
     {
         SoundManager.instance.PlayClip(openPanelSound, false);
         shopPanelScript.Open(zone);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP18);
     }
 
     public void OpenBuyMore()

@@ -68,6 +68,7 @@ public class LevelManager : MonoBehaviour
         GUIManagerMenu.instance.levelSelectedPanelScript.level = index;
         GUIManagerMenu.instance.levelSelectedPanel.SetActive(true);
         GUIManagerMenu.instance.levelSelectedPanelScript.UpdateInfo();
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP26);
     }
 
     /// <summary>Saves which map chests have been opened.</summary>

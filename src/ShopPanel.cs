@@ -36,6 +36,7 @@ public class ShopPanel : MonoBehaviour
     {
         SoundManager.instance.PlayClip(GUIManagerMenu.instance.closeSound, false);
         gameObject.SetActive(false);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP19);
     }
 
     public void OnStarterPackBought()

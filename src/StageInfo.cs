@@ -52,6 +52,8 @@ public class StageInfo : MonoBehaviour
         PersistentDataObject.instance.SetInt(INT_PARAMS.missionDifficulty, difficulty);
         PersistentDataObject.instance.SetInt(INT_PARAMS.missionWaveStart, 1);
         UserManager.instance.UpdateMissionQuiverSlot();
+        // Ectoplasm is the battle's own: each level starts without any.
+        UserManager.instance.SetEctoplasm(0);
         if (!LevelSettings.instance.isTutorial)
         {
             AnalyticsManager.instance.MissionStarted();
@@ -85,6 +87,33 @@ public class StageInfo : MonoBehaviour
             OnConstructionPhaseStarted();
         }
         LevelSettings.instance.guiManager.ShowConstruction(currentWave, waves.Count);
+
+        // The tutorial's first construction starts its battle steps; the next one ends the shooting
+        // steps of the first wave, also when the towers finished its enemies first.
+        if (currentWave == 0)
+        {
+            TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP0);
+        }
+        else
+        {
+            TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP8);
+            TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP9);
+            TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP10);
+        }
+        if (GameManager.instance.tutorialDone && !GameManager.instance.tutorialBarricadeDone
+            && ElementsStore.instance.GetStrategic(ELEMENT_TYPE.STRATEGIC_BARRICADE).state == ELEMENT_STATE.UNLOCKED)
+        {
+            TutorialFlow.StartBarricade();
+        }
+    }
+
+    /// <summary>The tutorial's step about the next enemy moves on once one is on the field.</summary>
+    void Update()
+    {
+        if (alive.Count > 0)
+        {
+            TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP7);
+        }
     }
 
     /// <summary>The start button: the wave comes, after its prompt and the ready, aim, go.</summary>
@@ -116,6 +145,12 @@ public class StageInfo : MonoBehaviour
 
         toSpawn = waves[currentWave].enemies.Count;
         StartCoroutine(SpawnWave(waves[currentWave]));
+
+        if (GameManager.instance.tutorialDone && !GameManager.instance.tutorialBracerDone && TutorialManager.instance.currentStep != TutorialManager.TUTORIAL_STEPS.BRACER_STEP0)
+        {
+            TutorialManager.instance.StartBracerTutorial();
+            TutorialManager.instance.StartStepBracer(TutorialManager.TUTORIAL_STEPS.BRACER_STEP0);
+        }
     }
 
     /// <summary>Quiver slots 1 to 5 into the five analytics fields that start at the given one.</summary>
@@ -147,6 +182,8 @@ public class StageInfo : MonoBehaviour
         alive.Remove(enemy);
         UserManager.instance.UpdateEctoplasmWave(enemy.ectoplasm);
         waveEctoplasm += enemy.ectoplasm;
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP5);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP9);
         if (phase == PHASE.ACTION && toSpawn == 0 && alive.Count == 0)
         {
             WaveCompleted();
@@ -198,6 +235,7 @@ public class StageInfo : MonoBehaviour
         PersistentDataObject.instance.SetBool(BOOL_PARAMS.missionClear, true);
         AnalyticsManager.instance.MissionCompleted();
         LevelSettings.instance.guiManager.ShowWin(level.coinsReward, level.stars);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP14);
     }
 
     void OnCharacterDead()

@@ -21,6 +21,7 @@ public class Towers : MonoBehaviour
         UpgradeTowerPanel panel = LevelSettings.instance.guiManager.upgradeTowerPanel;
         panel.towerUpgrade = this;
         panel.gameObject.SetActive(true);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP11);
     }
 
     public void UpgradeTower()
@@ -33,6 +34,7 @@ public class Towers : MonoBehaviour
         next.SendAnalytics();
         AnalyticsManager.instance.TowerUpgraded();
         Destroy(gameObject);
+        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP12);
     }
 
     public void DestroyTower()
