@@ -51,6 +51,23 @@ public abstract class GameTest : IDisposable
         Restart();
     }
 
+    /// <summary>A veteran's first map level, from the map through the loading screen.</summary>
+    protected void StartBattle()
+    {
+        StartVeteran();
+        Run("click Level1", "click PlayButton", "wait 2");
+    }
+
+    /// <summary>Draws the bow at the screen's centre for as long as it takes to be ready, and shoots.</summary>
+    protected void Shoot(float hold = 1.5f)
+    {
+        Run("touch 960 540", "wait " + hold.ToString(System.Globalization.CultureInfo.InvariantCulture), "release");
+    }
+
+    protected static CharacterController Hero => LevelSettings.instance.characterController;
+
+    protected static EnemyController[] Enemies() => UnityEngine.Object.FindObjectsOfType<EnemyController>();
+
     protected void Run(params string[] lines)
     {
         foreach (string line in lines) host.Run(line);
