@@ -8,16 +8,6 @@ using Xunit;
 /// <summary>Issue 9: enemies, the bracer's skill, death and continue.</summary>
 public class EnemyTests : GameTest
 {
-    /// <summary>Advances until the condition holds, a frame at a time; fails after the given seconds.</summary>
-    void Until(Func<bool> condition, float seconds, string what)
-    {
-        for (float t = 0; !condition(); t += EngineLoop.frameTime)
-        {
-            Assert.True(t < seconds, "timed out waiting for " + what);
-            Run("frames 1");
-        }
-    }
-
     void StartWithBarricade()
     {
         StartVeteran();

@@ -64,6 +64,16 @@ public abstract class GameTest : IDisposable
         Run("touch 960 540", "wait " + hold.ToString(System.Globalization.CultureInfo.InvariantCulture), "release");
     }
 
+    /// <summary>Advances until the condition holds, a frame at a time; fails after the given seconds.</summary>
+    protected void Until(Func<bool> condition, float seconds, string what)
+    {
+        for (float t = 0; !condition(); t += EngineLoop.frameTime)
+        {
+            Assert.True(t < seconds, "timed out waiting for " + what);
+            Run("frames 1");
+        }
+    }
+
     protected static CharacterController Hero => LevelSettings.instance.characterController;
 
     protected static EnemyController[] Enemies() => UnityEngine.Object.FindObjectsOfType<EnemyController>();
