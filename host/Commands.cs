@@ -63,11 +63,23 @@ namespace Host
             string rest = string.Join("/", parts.Skip(1));
             foreach (Transform t in Roots().SelectMany(r => Descendants(r.transform)))
             {
-                if (t.name != parts[0] || !t.gameObject.activeInHierarchy) continue;
+                if (t.name != parts[0] || !Visible(t)) continue;
                 Transform found = parts.Length == 1 ? t : t.Find(rest);
-                if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
+                if (found != null && Visible(found)) return found.gameObject;
             }
             return null;
+        }
+
+        /// <summary>Active, and not on a canvas that is hidden.</summary>
+        static bool Visible(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy) return false;
+            for (Transform p = t; p != null; p = p.parent)
+            {
+                Canvas canvas = p.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled) return false;
+            }
+            return true;
         }
 
         static IEnumerable<GameObject> Roots() =>
@@ -137,7 +149,7 @@ namespace Host
         public static string Show(string path = null)
         {
             var sb = new StringBuilder();
-            IEnumerable<GameObject> roots = path == null ? Roots().Where(r => r.activeInHierarchy) : new[] { Find(path) }.Where(g => g != null);
+            IEnumerable<GameObject> roots = path == null ? Roots().Where(r => Visible(r.transform)) : new[] { Find(path) }.Where(g => g != null);
             foreach (GameObject root in roots) Describe(root.transform, 0, sb);
             if (sb.Length == 0) sb.AppendLine("nothing active at '" + path + "'");
             return sb.ToString();
@@ -145,7 +157,7 @@ namespace Host
 
         static void Describe(Transform t, int depth, StringBuilder sb)
         {
-            if (!t.gameObject.activeInHierarchy) return;
+            if (!Visible(t)) return;
             sb.Append(new string(' ', depth * 2)).Append(t.name);
             foreach (Component c in t.gameObject.GetComponents<Component>())
             {

@@ -138,7 +138,7 @@ namespace Host
             gui.winGoldText = Label("GoldText", gui.winPanel.transform);
             gui.winStarsText = Label("StarsText", gui.winPanel.transform);
             Button("ContinueButton", gui.winPanel.transform, gui.BackToMenu);
-            gui.loadingScreen = MenuScene.LoadingScreen(MenuScene.Name);
+            gui.loadingScreen = prefabs.loadingScreen;
 
             GameObject messageRoot = Node("Messages", hud.transform);
             messages = messageRoot.AddComponent<MessageManager>();

@@ -343,19 +343,7 @@ namespace Host
             gui.equipmentPanelScript = equipmentPanel;
 
             gui.adBlocker = Node("AdBlocker", canvas, false);
-            gui.loadingScreen = LoadingScreen(LevelScene.Name);
-        }
-
-        /// <summary>The loading screen: its own root, kept while the next scene loads.</summary>
-        public static LoadingScreenInit LoadingScreen(string scene)
-        {
-            GameObject root = Node("LoadingScreen", null, false);
-            LoadingScreenInit loading = root.AddComponent<LoadingScreenInit>();
-            loading.tipsText = Localized("Tip", root.transform, "TIP1");
-            loading.enemyIcon = Picture("EnemyIcon", root.transform);
-            loading.enemies = new[] { Art("enemy_brujo"), Art("enemy_asesino") };
-            loading.sceneToLoad = scene;
-            return loading;
+            gui.loadingScreen = prefabs.loadingScreen;
         }
 
         /// <summary>The tutorial: its battle's prefabs, the hand and a blocker set per device type.</summary>

@@ -25,6 +25,7 @@ namespace Host
         public readonly List<LevelSettings.LevelInfo> levels = new List<LevelSettings.LevelInfo>();
         public LevelSettings.LevelInfo tutorial;
         public ThrowableObject projectile;
+        public LoadingScreenInit loadingScreen;
 
         Prefabs()
         {
@@ -42,8 +43,21 @@ namespace Host
             quests.Add(MakeQuest<BracersQuest>(QuestManager.QUEST_TYPES.QUEST_BRACERS));
             projectile = MakeProjectile();
             foreach (var e in SceneData.Enemies) enemies.Add(MakeEnemy(e.type, e.health, e.speed, e.stopDistance, e.throwDistance, e.ectoplasm));
+            loadingScreen = MakeLoadingScreen();
             tutorial = MakeLevel("Tutorial", SceneData.Tutorial, towerBasesOnly: true);
             for (int i = 0; i < SceneData.Levels.Length; i++) levels.Add(MakeLevel("Level" + (i + 1), SceneData.Levels[i]));
+        }
+
+        /// <summary>The loading screen, inactive: a copy is set to its scene, then shown.</summary>
+        LoadingScreenInit MakeLoadingScreen()
+        {
+            GameObject go = Node("LoadingScreen", root.transform, false);
+            LoadingScreenInit loading = go.AddComponent<LoadingScreenInit>();
+            loading.tipsText = Localized("Tip", go.transform, "TIP1");
+            loading.enemyIcon = Picture("EnemyIcon", go.transform);
+            loading.enemies = new[] { Art("enemy_brujo"), Art("enemy_asesino") };
+            loading.sceneToLoad = LevelScene.Name;
+            return loading;
         }
 
         Arrow MakeArrow(SceneData.ArrowData data)

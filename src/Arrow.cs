@@ -184,8 +184,10 @@ public class Arrow : MonoBehaviour, FenvotiaPool.IPooleableObject
 						PlayCriticalSound ();
 						PersistentDataObject.instance.SetInt (INT_PARAMS.missionSkullshots, ++character.skullshots);
 						PersistentDataObject.instance.SetInt (INT_PARAMS.missionWaveSkullshots, ++character.waveSkullshots);
-						GameManager.instance.skullsGained++;
-						GameManager.instance.UpdateSkullsGainedInfo ();
+						// Skull shots fill the skull chest while it is unlocked.
+						if (SkullsChestManager.instance.isActive) {
+								SkullsChestManager.instance.AddSkulls (1);
+						}
 						LevelSettings.instance.messageManager.ShowMessage (MESSAGE_TYPE.SKULLSHOT, null, vectorHit);
 				} else if (this.hitType == Arrow.HIT_TYPE.HIT_HALF) {
 						PlayImpactSound ();

@@ -47,6 +47,7 @@ public class GUIManager : MonoBehaviour
     public GameObject winPanel;
     public Text winGoldText;
     public Text winStarsText;
+    /// <summary>The loading screen's prefab.</summary>
     public LoadingScreenInit loadingScreen;
     public string menuScene = "1_Menu";
     public AudioClip refuseSound;
@@ -270,8 +271,7 @@ public class GUIManager : MonoBehaviour
         TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP15);
         if (GameManager.instance.tutorialDone)
         {
-            loadingScreen.sceneToLoad = menuScene;
-            loadingScreen.gameObject.SetActive(true);
+            GUIManagerMenu.ShowLoadingScreen(loadingScreen, menuScene);
         }
         else
         {

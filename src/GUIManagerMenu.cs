@@ -1,9 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The menu screen: its panels and the sounds they share. On a new profile it goes straight to
-/// the tutorial battle; coming back from a battle it shows the player's profile again.
+/// The menu screen: its panels and the sounds they share. Kept across scenes like the managers,
+/// since the battle goes on updating the profile and the quests; its canvas is hidden while a
+/// battle is on. On a new profile it goes straight to the tutorial battle.
 /// </summary>
 public class GUIManagerMenu : MonoBehaviour
 {
@@ -23,6 +25,7 @@ public class GUIManagerMenu : MonoBehaviour
     public GameObject buyMorePanel;
     public GameObject adBlocker;
     public GameObject canClaimIcon;
+    /// <summary>The loading screen's prefab; each load shows a copy of it.</summary>
     public LoadingScreenInit loadingScreen;
 
     [Header("Player level")]
@@ -35,12 +38,63 @@ public class GUIManagerMenu : MonoBehaviour
     public AudioClip closeSound;
     public AudioClip openPanelSound;
 
+    private Canvas canvas;
+
     void Awake()
     {
-        instance = this;
+        if (instance == null)
+        {
+            instance = this;
+            DontDestroyOnLoad(gameObject);
+            canvas = GetComponent<Canvas>();
+            SceneManager.sceneLoaded += OnSceneLoaded;
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (instance == this)
+        {
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+        }
+    }
+
+    /// <summary>Hidden during a battle; shown again, up to date, back in the menu.</summary>
+    void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        bool menu = LevelSettings.instance == null;
+        if (menu && !canvas.enabled)
+        {
+            ShowProfile();
+            GetComponentInChildren<LevelManager>(true).Refresh();
+        }
+        canvas.enabled = menu;
     }
 
     void Start()
+    {
+        ShowProfile();
+
+        // The first battle is the tutorial's; the menu part of the tutorial comes after it.
+        if (!GameManager.instance.tutorialDone && TutorialManager.instance.currentStep < TutorialManager.TUTORIAL_STEPS.STEP15)
+        {
+            ShowLoadingScreen(loadingScreen, levelSelectedPanelScript.levelScene);
+        }
+    }
+
+    /// <summary>Shows a copy of the loading screen, which loads the scene and then goes.</summary>
+    public static void ShowLoadingScreen(LoadingScreenInit prefab, string scene)
+    {
+        LoadingScreenInit screen = Instantiate(prefab);
+        screen.sceneToLoad = scene;
+        screen.gameObject.SetActive(true);
+    }
+
+    void ShowProfile()
     {
         UserManager user = UserManager.instance;
         playerInfoPanelScript.UpdateGoldAmount(user.GetGold());
@@ -51,12 +105,6 @@ public class GUIManagerMenu : MonoBehaviour
         else
             playerInfoPanelScript.ActivateEnergyTimer();
         UpdatePlayerLevel(user.level, user.currentStars, user.starLevels[user.level]);
-
-        // The first battle is the tutorial's; the menu part of the tutorial comes after it.
-        if (!GameManager.instance.tutorialDone && TutorialManager.instance.currentStep < TutorialManager.TUTORIAL_STEPS.STEP15)
-        {
-            loadingScreen.gameObject.SetActive(true);
-        }
     }
 
     public void UpdatePlayerLevel(int level, int stars, int starsNeeded)

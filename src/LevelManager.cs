@@ -37,12 +37,24 @@ public class LevelManager : MonoBehaviour
 
     const string OPENED_CHESTS = "openedMapChests";
 
+    private bool shown;
+
+    /// <summary>The menu's copy kept across scenes stays the map; a later copy is not used.</summary>
     void Awake()
     {
-        instance = this;
+        if (instance == null)
+        {
+            instance = this;
+        }
     }
 
     void Start()
+    {
+        Refresh();
+    }
+
+    /// <summary>Opens the levels won so far and sets each chest's state; a chest is set up again only when its state changes.</summary>
+    public void Refresh()
     {
         string opened = PlayerPrefs.GetString(OPENED_CHESTS);
         for (int i = 0; i < levels.Count; i++)
@@ -53,12 +65,15 @@ public class LevelManager : MonoBehaviour
             {
                 continue;
             }
-            if (i < opened.Length && opened[i] == '1')
-                chest.state = CHEST_STATE.OPENED;
-            else
-                chest.state = i < GameManager.instance.levelsCompleted ? CHEST_STATE.UNLOCKED : CHEST_STATE.LOCKED;
-            chest.InitChest();
+            CHEST_STATE state = i < opened.Length && opened[i] == '1' ? CHEST_STATE.OPENED
+                : i < GameManager.instance.levelsCompleted ? CHEST_STATE.UNLOCKED : CHEST_STATE.LOCKED;
+            if (!shown || chest.state != state)
+            {
+                chest.state = state;
+                chest.InitChest();
+            }
         }
+        shown = true;
     }
 
     /// <summary>Shows the chosen level's panel.</summary>

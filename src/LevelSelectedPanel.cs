@@ -51,7 +51,6 @@ public class LevelSelectedPanel : MonoBehaviour
         PersistentDataObject.instance.SetString(STRING_PARAMS.missionID, System.Guid.NewGuid().ToString());
 
         GUIManagerMenu.instance.CloseLevelSelectedPanel();
-        GUIManagerMenu.instance.loadingScreen.sceneToLoad = levelScene;
-        GUIManagerMenu.instance.loadingScreen.gameObject.SetActive(true);
+        GUIManagerMenu.ShowLoadingScreen(GUIManagerMenu.instance.loadingScreen, levelScene);
     }
 }

@@ -16,13 +16,13 @@ public class BattleTests : GameTest
         Assert.Equal("5", TextOf("LevelSelectedPanel/EnergyText"));
         Run("click PlayButton");
         Assert.Equal("15/20", TextOf("PlayerInfo/Energy"));
-        Assert.StartsWith("TIP", Find("LoadingScreen/Tip").GetComponent<LocalizedAsset>().localizedKey);
-        Assert.NotEqual("", TextOf("LoadingScreen/Tip"));
+        Assert.StartsWith("TIP", Find("LoadingScreen(Clone)/Tip").GetComponent<LocalizedAsset>().localizedKey);
+        Assert.NotEqual("", TextOf("LoadingScreen(Clone)/Tip"));
         Run("wait 2");
         Assert.NotNull(LevelSettings.instance);
         Assert.False(LevelSettings.instance.isTutorial);
         Assert.Equal(2, LevelSettings.instance.stageInfo.waves.Count);
-        Assert.Null(Find("LoadingScreen"));
+        Assert.Null(Find("LoadingScreen(Clone)"));
         Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == "missionStarted" && (bool)e.Parameters["isTutorial"] == false);
     }
 

@@ -295,6 +295,7 @@ namespace UnityEngine
             List<Component> queue = awakeQueue.ToList();
             awakeQueue.Clear();
             Activate(queue);
+            SceneManager.RaiseSceneLoaded(name);
             FlushDestroys();
         }
 
@@ -502,9 +503,14 @@ namespace UnityEngine
 namespace UnityEngine.SceneManagement
 {
     public struct Scene { public string name; }
+    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
+        /// <summary>Raised once a scene's objects are awake, before their Start.</summary>
+        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        internal static void RaiseSceneLoaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
+
         /// <summary>The host registers what each scene holds; loading runs that setup.</summary>
         public static void RegisterScene(string name, Action setup) => Engine.sceneSetups[name] = setup;
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
