@@ -100,31 +100,34 @@ public class EquipmentPanel : MonoBehaviour
     public void SelectBow(int index)
     {
         Bow bow = UserManager.instance.bows[index];
-        if (ElementsStore.instance.GetBow(bow.type).state != ELEMENT_STATE.UNLOCKED)
+        if (Equip(bow.gameObject, ElementsStore.instance.GetBow(bow.type), () => UserManager.instance.SetSelectedBow(index)))
         {
-            SoundManager.instance.PlayClip(refuseSound, false);
-            return;
+            TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP30);
         }
-        UserManager.instance.SetSelectedBow(index);
-        GameManager.instance.UpdateGameInfo();
-        SoundManager.instance.PlayClip(selectSound, false);
-        Preview(bow.gameObject);
-        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP30);
     }
 
     public void SelectBracer(int index)
     {
         Bracer bracer = UserManager.instance.bracers[index];
-        if (ElementsStore.instance.GetBracer(bracer.type).state != ELEMENT_STATE.UNLOCKED)
+        if (Equip(bracer.gameObject, ElementsStore.instance.GetBracer(bracer.type), () => UserManager.instance.SetSelectedBracer(index)))
+        {
+            TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP32);
+        }
+    }
+
+    /// <summary>An unlocked item is chosen, saved and previewed; a locked one is refused.</summary>
+    bool Equip(GameObject item, ElementsStore.Element element, System.Action choose)
+    {
+        if (element.state != ELEMENT_STATE.UNLOCKED)
         {
             SoundManager.instance.PlayClip(refuseSound, false);
-            return;
+            return false;
         }
-        UserManager.instance.SetSelectedBracer(index);
+        choose();
         GameManager.instance.UpdateGameInfo();
         SoundManager.instance.PlayClip(selectSound, false);
-        Preview(bracer.gameObject);
-        TutorialFlow.Next(TutorialManager.TUTORIAL_STEPS.STEP32);
+        Preview(item);
+        return true;
     }
 
     /// <summary>Shows an item's name, description, level and cards.</summary>

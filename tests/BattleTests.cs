@@ -91,8 +91,7 @@ public class BattleTests : GameTest
     [Fact]
     public void ChangingTheQuiverSlotChangesTheArrowSpendsItsStockAndAKillCountsForTheArrowQuests()
     {
-        StartVeteran();
-        Run("click EquipmentButton", "click Arrow_ARROW_ELECTRIC", "click BackButton", "click Level1", "click PlayButton", "wait 2");
+        StartBattleWithElectricArrows();
         QuestManager.QuestState arrows = QuestManager.instance.activeQuests.Single(q => q.quest.questType == QuestManager.QUEST_TYPES.QUEST_ARROWS);
         Assert.Equal(ELEMENT_TYPE.ARROW_ELECTRIC, arrows.quest.itemType);
         Run("click StartButton", "click QuiverSlot1", "wait 3");

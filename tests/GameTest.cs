@@ -58,6 +58,13 @@ public abstract class GameTest : IDisposable
         Run("click Level1", "click PlayButton", "wait 2");
     }
 
+    /// <summary>The same with the electric arrow put in the quiver's second slot first.</summary>
+    protected void StartBattleWithElectricArrows()
+    {
+        StartVeteran();
+        Run("click EquipmentButton", "click Arrow_ARROW_ELECTRIC", "click BackButton", "click Level1", "click PlayButton", "wait 2");
+    }
+
     /// <summary>Draws the bow at the screen's centre for as long as it takes to be ready, and shoots.</summary>
     protected void Shoot(float hold = 1.5f)
     {
@@ -81,6 +88,17 @@ public abstract class GameTest : IDisposable
     protected void Run(params string[] lines)
     {
         foreach (string line in lines) host.Run(line);
+    }
+
+    /// <summary>What the game writes to standard output while the action runs.</summary>
+    protected static string Logged(Action action)
+    {
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
     }
 
     protected static GameObject Find(string path) => Commands.Find(path);

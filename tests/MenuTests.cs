@@ -42,16 +42,10 @@ public class MenuTests : GameTest
     public void CreditsPrivacyAndClose()
     {
         StartVeteran();
-        var console = new System.IO.StringWriter();
-        System.Console.SetOut(console);
-        try
-        {
-            Run("click SettingsButton", "click CreditsButton", "click PrivacyButton");
-        }
-        finally { System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true }); }
+        string log = Logged(() => Run("click SettingsButton", "click CreditsButton", "click PrivacyButton"));
         Assert.NotNull(Find("Canvas/CreditsPanel"));
         Assert.Equal(new[] { "creditos", "privacidad" }, DDNA.Instance.RecordedEvents.Where(e => e.Name == "useGUI").Select(e => e.Parameters["guiInteractor"]));
-        Assert.Contains("OpenURL: https://studio.example/product-privacy/", console.ToString());
+        Assert.Contains("OpenURL: https://studio.example/product-privacy/", log);
 
         Run("click Canvas/SettingsPanel/CloseButton");
         Assert.Null(Find("Canvas/SettingsPanel"));

@@ -11,14 +11,11 @@ public class PurchaseTests : GameTest
     public void TheStoreAnswersUnpaidAndNothingIsGranted()
     {
         StartVeteran();
-        var console = new System.IO.StringWriter();
-        Console.SetOut(console);
-        try { Run("click ShopButton", "click BuyGems1", "frames 2", "click StarterPackTab", "click BuyStarterPack", "frames 2"); }
-        finally { Console.SetOut(new System.IO.StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true }); }
+        string log = Logged(() => Run("click ShopButton", "click BuyGems1", "frames 2", "click StarterPackTab", "click BuyStarterPack", "frames 2"));
         Assert.Equal("0", TextOf("PlayerInfo/Gems"));
         Assert.Equal("0", TextOf("PlayerInfo/Gold"));
-        Assert.Contains("Product com.cg.gems1 purchase Failed", console.ToString());
-        Assert.Contains("Product com.cg.starterpack purchase Failed", console.ToString());
+        Assert.Contains("Product com.cg.gems1 purchase Failed", log);
+        Assert.Contains("Product com.cg.starterpack purchase Failed", log);
         Assert.Empty(UM_InAppPurchaseManager.Client.Consumed);
         Assert.DoesNotContain(DDNA.Instance.RecordedEvents, e => e.Name == "transaction");
     }

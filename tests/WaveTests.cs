@@ -120,8 +120,7 @@ public class WaveTests : GameTest
     [Fact]
     public void ARetriedWaveGivesBackTheQuiverAndTheEctoplasmItStartedWith()
     {
-        StartVeteran();
-        Run("click EquipmentButton", "click Arrow_ARROW_ELECTRIC", "click BackButton", "click Level1", "click PlayButton", "wait 2");
+        StartBattleWithElectricArrows();
         Run("click StartButton", "click QuiverSlot1", "wait 3");
         Shoot();
         Run("wait 1");
@@ -146,8 +145,7 @@ public class WaveTests : GameTest
     [Fact]
     public void RecoveringArrowsForGemsRefillsTheQuiverAndIsRefusedWithoutGems()
     {
-        StartVeteran();
-        Run("click EquipmentButton", "click Arrow_ARROW_ELECTRIC", "click BackButton", "click Level1", "click PlayButton", "wait 2");
+        StartBattleWithElectricArrows();
         Run("click StartButton", "click QuiverSlot1", "wait 3");
         Shoot();
         Run("wait 1", "click RecoverArrowsButton");
