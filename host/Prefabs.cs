@@ -66,7 +66,7 @@ namespace Host
             Arrow arrow = data.Kind == Arrow.ARROW_TYPES.RADIUS ? go.AddComponent<ArrowRadius>()
                 : data.Kind == Arrow.ARROW_TYPES.MULTIPLE ? go.AddComponent<ArrowMultiple>() : go.AddComponent<Arrow>();
             ArrowBody(arrow, data);
-            go.AddComponent<ArrowUpgrade>();
+            go.AddComponent<ArrowUpgrade>().amountInfo.amountNeeded = SceneData.ArrowCards[0];
             Info(go, data.Type);
             if (arrow is ArrowRadius radius) radius.effectiveRadius = 3f;
             if (arrow is ArrowMultiple multiple)
@@ -103,7 +103,7 @@ namespace Host
             bow.bowShowModify.amplitude_x1 = bow.bowShowModify.amplitude_y1 = SceneData.BowSway;
             bow.bowShowModify.amplitude_x2 = bow.bowShowModify.amplitude_y2 = SceneData.BowSway / 2;
             Animations(go, Clip("Tense", 0.3f, WrapMode.Once), Clip("IdleTense", 1f, WrapMode.Loop), Clip("Shot", 0.2f, WrapMode.Once));
-            go.AddComponent<BowUpgrade>();
+            go.AddComponent<BowUpgrade>().amountInfo.amountNeeded = SceneData.BowCards[0];
             Info(go, type);
             return bow;
         }
@@ -117,7 +117,7 @@ namespace Host
             bracer.reloadTimeSkill = SceneData.BracerReload;
             if (arrowSkill) go.AddComponent<SkillImproveArrowDamage>().percentage = 0.2f;
             else go.AddComponent<SkillImproveTowerDamage>().percentage = 0.2f;
-            go.AddComponent<BracerUpgrade>();
+            go.AddComponent<BracerUpgrade>().amountInfo.amountNeeded = SceneData.BracerCards[0];
             Info(go, type);
             return bracer;
         }
@@ -144,6 +144,7 @@ namespace Host
                 next = tower;
             }
             TowerUpgrade upgrade = next.gameObject.AddComponent<TowerUpgrade>();
+            upgrade.amountInfo.amountNeeded = SceneData.TowerCards[0];
             upgrade.towerAttacksImprove = attacks.ToArray();
             upgrade.damageImprove = data.DamageImprove;
             return next;
@@ -158,7 +159,7 @@ namespace Host
             if (type == ELEMENT_TYPE.STRATEGIC_BARRICADE) go.AddComponent<BarricadeLogic>();
             if (type == ELEMENT_TYPE.STRATEGIC_EXPLOSIVE) go.AddComponent<ExplosiveBarrelLogic>().damage = new Damage { damageType = Damage.DAMAGE_TYPE.EXPLOSIVE };
             if (type == ELEMENT_TYPE.STRATEGIC_MUSHROOM) go.AddComponent<MushroomLogic>().damage = new Damage { damageType = Damage.DAMAGE_TYPE.POISON };
-            go.AddComponent<StrategicUpgrade>();
+            go.AddComponent<StrategicUpgrade>().amountInfo.amountNeeded = SceneData.TowerCards[0];
             Info(go, type);
             Collider<BoxCollider>(Node("Detector", go.transform), new Vector3(0, 0.5f, 0), new Vector3(3f, 1f, 1f), true, "StrategicDetector");
             return strategic;

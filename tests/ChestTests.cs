@@ -80,6 +80,8 @@ public class ChestTests : GameTest
         Run("click EquipmentButton", "click Show_ARROW_FIRE", "click UpgradeButton");
         Assert.Equal(GachaManager.LEVELS.LVL1, fireCards.level);
         Assert.Equal("0/10", TextOf("EquipmentPanel/CardsText"));
+        Run("click Show_BOW_BONE", "click UpgradeButton");
+        Assert.Equal(GachaManager.LEVELS.LVL1, User.bows[0].GetComponent<GachaItem>().level);
 
         fireCards.AddCards(12);
         Assert.Equal(ELEMENT_STATE.UNLOCKED, ElementsStore.instance.GetArrow(ELEMENT_TYPE.ARROW_FIRE).state);
