@@ -63,22 +63,19 @@ public class GUIManagerMenu : MonoBehaviour
         }
     }
 
-    /// <summary>Hidden during a battle; shown again, up to date, back in the menu.</summary>
+    /// <summary>Hidden during a battle; back in the menu, shown again with the map brought up to date.</summary>
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         bool menu = LevelSettings.instance == null;
         if (menu && !canvas.enabled)
         {
-            ShowProfile();
-            GetComponentInChildren<LevelManager>(true).Refresh();
+            LevelManager.instance.Refresh();
         }
         canvas.enabled = menu;
     }
 
     void Start()
     {
-        ShowProfile();
-
         // The first battle is the tutorial's; the menu part of the tutorial comes after it.
         if (!GameManager.instance.tutorialDone && TutorialManager.instance.currentStep < TutorialManager.TUTORIAL_STEPS.STEP15)
         {
@@ -92,19 +89,6 @@ public class GUIManagerMenu : MonoBehaviour
         LoadingScreenInit screen = Instantiate(prefab);
         screen.sceneToLoad = scene;
         screen.gameObject.SetActive(true);
-    }
-
-    void ShowProfile()
-    {
-        UserManager user = UserManager.instance;
-        playerInfoPanelScript.UpdateGoldAmount(user.GetGold());
-        playerInfoPanelScript.UpdateGemsAmount(user.GetGems());
-        playerInfoPanelScript.UpdateEnergyAmount(user.GetEnergy(), user.playerLevels[user.level].energy);
-        if (user.IsFullEnergy())
-            playerInfoPanelScript.DeactivateEnergyTimer();
-        else
-            playerInfoPanelScript.ActivateEnergyTimer();
-        UpdatePlayerLevel(user.level, user.currentStars, user.starLevels[user.level]);
     }
 
     public void UpdatePlayerLevel(int level, int stars, int starsNeeded)
