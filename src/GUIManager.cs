@@ -228,17 +228,11 @@ public class GUIManager : MonoBehaviour
 
     public void ActivateGameOverPanel()
     {
-        if (countdown != null)
-        {
-            StopCoroutine(countdown);
-            countdown = null;
-        }
-        videoPanel.SetActive(false);
+        CloseVideoPanel();
         gameOverPanel.SetActive(true);
     }
 
-    /// <summary>The video was watched: the hero is back, in the same wave.</summary>
-    public void OnVideoSuccess()
+    void CloseVideoPanel()
     {
         if (countdown != null)
         {
@@ -246,6 +240,12 @@ public class GUIManager : MonoBehaviour
             countdown = null;
         }
         videoPanel.SetActive(false);
+    }
+
+    /// <summary>The video was watched: the hero is back, in the same wave.</summary>
+    public void OnVideoSuccess()
+    {
+        CloseVideoPanel();
         LevelSettings.instance.characterController.dead = false;
         LevelSettings.instance.stageInfo.RetryWave();
     }
