@@ -517,6 +517,9 @@ public class UserManager : MonoBehaviour
 			// firstLoad=true stops SetEnergy from resetting lastEnergyCheck and restarting the
 			// timer. This method sets nextEnergyPoint itself so the leftover seconds are kept.
 			ModifyEnergy(energyDiference, true);
+			// The credited points' time is counted from now on, so the next start does not credit it again.
+			GameManager.instance.lastEnergyCheck = GameManager.instance.lastEnergyCheck.AddSeconds(energyDiference * 600);
+			GameManager.instance.UpdateEnergyInfo();
 
 			System.TimeSpan nextEnergy = System.TimeSpan.FromSeconds(600 - extraTime);
 			

@@ -102,6 +102,8 @@ public class ProfileTests : GameTest
         Restart();
         Assert.Equal("16/20", TextOf("PlayerInfo/Energy"));
         Assert.InRange((User.nextEnergyPoint - DateTime.Now).TotalSeconds, 295, 301);
+        Restart();
+        Assert.Equal("16/20", TextOf("PlayerInfo/Energy"));
     }
 
     [Fact]
