@@ -34,7 +34,7 @@ namespace Host
             Object.DontDestroyOnLoad(root);
             foreach (SceneData.ArrowData a in SceneData.Arrows) arrows.Add(new UserManager.ArrowAmount { arrow = MakeArrow(a), amount = a.Amount });
             foreach (ELEMENT_TYPE b in SceneData.Bows) bows.Add(MakeBow(b));
-            for (int i = 0; i < SceneData.Bracers.Length; i++) bracers.Add(MakeBracer(SceneData.Bracers[i], i < 2));
+            for (int i = 0; i < SceneData.Bracers.Length; i++) bracers.Add(MakeBracer(SceneData.Bracers[i], i < 2, SceneData.BracerSkillPercentage[i]));
             foreach (SceneData.TowerData t in SceneData.Towers) towers.Add(MakeTower(t));
             foreach (var s in SceneData.Strategics) strategics.Add(MakeStrategic(s.type, s.prize));
             quests.Add(MakeQuest<ArrowsQuest>(QuestManager.QUEST_TYPES.QUEST_ARROWS));
@@ -91,7 +91,11 @@ namespace Host
             Rigidbody body = arrow.gameObject.AddComponent<Rigidbody>();
             body.isKinematic = true;
             body.useGravity = false;
-            Collider<BoxCollider>(arrow.gameObject, Vector3.zero, new Vector3(0.3f, 0.3f, 0.8f), true);
+            Collider<BoxCollider>(arrow.gameObject, Vector3.zero, new Vector3(0.3f, 0.3f, 0.8f), true, "Arrow");
+            GameObject impact = Node("Impacto", arrow.transform, false);
+            impact.AddComponent<MeshFilter>();
+            impact.AddComponent<MeshRenderer>().enabled = false;
+            impact.AddComponent<HitAnimation>();
         }
 
         Bow MakeBow(ELEMENT_TYPE type)
@@ -108,15 +112,15 @@ namespace Host
             return bow;
         }
 
-        Bracer MakeBracer(ELEMENT_TYPE type, bool arrowSkill)
+        Bracer MakeBracer(ELEMENT_TYPE type, bool arrowSkill, float percentage)
         {
             GameObject go = Node(type.ToString(), root.transform);
             Bracer bracer = go.AddComponent<Bracer>();
             bracer.type = type;
             bracer.hasSkill = true;
             bracer.reloadTimeSkill = SceneData.BracerReload;
-            if (arrowSkill) go.AddComponent<SkillImproveArrowDamage>().percentage = 0.2f;
-            else go.AddComponent<SkillImproveTowerDamage>().percentage = 0.2f;
+            if (arrowSkill) go.AddComponent<SkillImproveArrowDamage>().percentage = percentage;
+            else go.AddComponent<SkillImproveTowerDamage>().percentage = percentage;
             go.AddComponent<BracerUpgrade>().amountInfo.amountNeeded = SceneData.BracerCards[0];
             Info(go, type);
             return bracer;

@@ -4,11 +4,15 @@ using UnityEngine.SceneManagement;
 
 namespace Host
 {
-    /// <summary>Registers the scenes and loads the first one, the menu.</summary>
+    /// <summary>Sets the physics settings, registers the scenes and loads the first one, the menu.</summary>
     public static class Game
     {
         public static void Start()
         {
+            // The project's physics settings: the towers' and strategic objects' detectors do not collide with arrows.
+            int arrow = LayerMask.NameToLayer("Arrow");
+            Physics.IgnoreLayerCollision(arrow, LayerMask.NameToLayer("TowerDetector"));
+            Physics.IgnoreLayerCollision(arrow, LayerMask.NameToLayer("StrategicDetector"));
             SceneManager.RegisterScene(MenuScene.Name, MenuScene.Setup);
             SceneManager.RegisterScene(LevelScene.Name, LevelScene.Setup);
             SceneManager.LoadScene(MenuScene.Name);

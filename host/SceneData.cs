@@ -27,6 +27,8 @@ namespace Host
         public const float ArrowVelocity = 20f, BowSway = 0.2f;
         public static readonly ELEMENT_TYPE[] Bracers = { ELEMENT_TYPE.BRACER_SOFT_LEATHER, ELEMENT_TYPE.BRACER_ELVEN, ELEMENT_TYPE.BRACER_GOBLIN };
         public const float BracerReload = 20f;
+        // Each bracer's skill raises damage by this share (0.2 = 20%): arrows for the first two, towers for the goblin's.
+        public static readonly float[] BracerSkillPercentage = { 0.1f, 0.2f, 0.3f };
 
         public class TowerData { public ELEMENT_TYPE First; public Damage.DAMAGE_TYPE Element; public int[] Prizes; public float[] DamageImprove; public float Range; }
         public static readonly TowerData[] Towers =

@@ -168,8 +168,8 @@ public class Arrow : MonoBehaviour, FenvotiaPool.IPooleableObject
 		}
 
 		/// <summary>
-		/// The arrow's damage with the bow's bonus; a skull shot doubles it, a limb halves it and a
-		/// shield quarters it.
+		/// The arrow's damage with the bow's bonus, raised while the bracer's arrow skill runs; a
+		/// skull shot doubles it, a limb halves it and a shield quarters it.
 		/// </summary>
 		private void EvaluateHitAction ()
 		{
@@ -207,7 +207,8 @@ public class Arrow : MonoBehaviour, FenvotiaPool.IPooleableObject
 		{
 				Damage d = new Damage { damage = damage.damage, damageType = damage.damageType };
 				LevelSettings.instance.characterController.bowScript.addDamage (d);
-				return d.damage;
+				SkillImproveArrowDamage skill = LevelSettings.instance.characterController.bracerScript.GetComponent<SkillImproveArrowDamage> ();
+				return skill != null && skill.active ? Mathf.RoundToInt (d.damage * (1f + skill.percentage)) : d.damage;
 		}
 
 		/// <summary>A kill counts for the arrow and bow quests.</summary>
@@ -321,6 +322,11 @@ public class Arrow : MonoBehaviour, FenvotiaPool.IPooleableObject
 								this.enemy = collider.GetComponentInParent<EnemyController> ();
 								this.vectorHit = transform.position;
 						}
+				} else if (collider.gameObject.layer == LayerMask.NameToLayer ("PotionTerrain")) {
+						if (this.hitType < Arrow.HIT_TYPE.TERRAIN) {
+								this.hitType = Arrow.HIT_TYPE.TERRAIN;
+								vectorHit = transform.position;
+						}
 				} else {
 						if (this.hitType < Arrow.HIT_TYPE.TERRAIN) {
 								this.hitType = Arrow.HIT_TYPE.TERRAIN;
@@ -328,12 +334,25 @@ public class Arrow : MonoBehaviour, FenvotiaPool.IPooleableObject
 						}
 				}
 
+				// Efecto de HIT
+				Transform trasImpacto = transform.FindChild ("Impacto");
+				if (trasImpacto != null) {
+						
+						GameObject goImpacto = trasImpacto.gameObject;
+						goImpacto.SetActive (true);
+						goImpacto.GetComponent<HitAnimation> ().Init ();
+						goImpacto.GetComponent<HitAnimation> ().Play ();
+				}
+        
 				if (this.body != null) {
 						this.body.velocity = Vector3.zero;
 						this.body.isKinematic = true;
 				}
 				this.flying = false;
 				GetComponent<Collider> ().enabled = false;
+				if (this.particleStatic != null) {
+						particleStatic.gameObject.SetActive (false);
+				}
 				if (this.particleMove != null) {
 						particleMove.gameObject.SetActive (false);
 				}

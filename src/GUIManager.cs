@@ -247,6 +247,7 @@ public class GUIManager : MonoBehaviour
     {
         CloseVideoPanel();
         LevelSettings.instance.characterController.dead = false;
+        LevelSettings.instance.characterController.RelaxCharacter();
         LevelSettings.instance.stageInfo.RetryWave();
     }
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>During the action phase the tower hits the nearest enemy in range at its pace; its kills count for the tower quests.</summary>
+/// <summary>During the action phase the tower hits the nearest enemy in range at its pace, harder while the bracer's tower skill runs; its kills count for the tower quests.</summary>
 public class TowerAttack : MonoBehaviour
 {
     public Damage damage;
@@ -36,7 +36,9 @@ public class TowerAttack : MonoBehaviour
             return;
         }
         timer = 0;
-        if (target.GetDamage(damage.damage, false, damage.damageType))
+        SkillImproveTowerDamage skill = LevelSettings.instance.characterController.bracerScript.GetComponent<SkillImproveTowerDamage>();
+        int amount = skill != null && skill.active ? Mathf.RoundToInt(damage.damage * (1f + skill.percentage)) : damage.damage;
+        if (target.GetDamage(amount, false, damage.damageType))
         {
             QuestManager.instance.CastDeadTower(GetComponent<Towers>().type);
         }

@@ -29,6 +29,10 @@ public class EnemyTests : GameTest
         Assert.Equal(ENEMY_STATE.MOVING, brujo.state);
         Assert.True(anim.IsPlaying("Walk"));
         Assert.True(brujo.transform.position.z < z);
+        Run("wait 2");
+        Shoot();
+        Run("wait 1.5");
+        Assert.Equal(20, brujo.GetHealth());
 
         Until(() => Enemies().Length == 2, 3, "the second enemy");
         Enemies().Single(e => e != brujo).GetDamage(100);
@@ -80,7 +84,7 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void TheBracerSkillRunsForItsTimeThenReloadsAndCannotBeUsedBeforeItIsReady()
+    public void TheBracerSkillRaisesArrowDamageForItsTimeThenReloadsAndCannotBeUsedBeforeItIsReady()
     {
         StartWithBarricade();
         Run("click StartButton", "wait 3");
@@ -89,7 +93,11 @@ public class EnemyTests : GameTest
         Assert.NotNull(Find("BracerButton/SkillActive"));
         Assert.NotNull(Find("Character/BracerParticles"));
         Assert.Equal(1, PersistentDataObject.instance.GetInt(INT_PARAMS.missionBracer));
-        Run("wait 5", "click BracerButton");
+        Shoot();
+        Run("wait 1.5");
+        // The selected soft leather bracer raises the arrow's 10 by 10%.
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<MessageText>(), m => m.GetComponent<Text>().text == "11");
+        Run("wait 2", "click BracerButton");
         Assert.Equal(1, PersistentDataObject.instance.GetInt(INT_PARAMS.missionBracer));
         Run("wait 5.1");
         Assert.Null(Find("BracerButton/SkillActive"));
@@ -110,7 +118,10 @@ public class EnemyTests : GameTest
         Assert.StartsWith("death", prompt.sprite.name);
         Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == "missionFailed");
         Until(() => Find("VideoPanel") != null, 4, "the continue offer");
-        Run("click ContinueButton", "wait 1.5");
+        Run("click ContinueButton");
+        Until(() => !Hero.IsDead(), 1.5f, "the video");
+        Assert.Equal(CHARACTER_STATE.WAIT, Hero.currentState);
+        Run("wait 1.5");
         Assert.Null(Find("VideoPanel"));
         Assert.False(Hero.IsDead());
         Assert.Equal(0, LevelSettings.instance.stageInfo.currentWave);

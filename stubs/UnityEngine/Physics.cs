@@ -4,7 +4,8 @@
 // +z. Colliders are axis-aligned boxes (BoxCollider) or their bounding boxes (SphereCollider).
 // Rays test those boxes. A non-kinematic Rigidbody moves by its velocity (and gravity when set)
 // each frame; OnTriggerEnter is sent when two colliders' boxes first overlap (swept over the
-// frame's move) and one of them is a trigger with a Rigidbody on either side.
+// frame's move) and one of them is a trigger with a Rigidbody on either side, unless their layers
+// are set not to collide (IgnoreLayerCollision, the project's physics settings).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,6 +124,13 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignoredLayers.Add((layer1, layer2)); ignoredLayers.Add((layer2, layer1)); }
+            else { ignoredLayers.Remove((layer1, layer2)); ignoredLayers.Remove((layer2, layer1)); }
+        }
 
         static Physics() => Engine.OnReset += () => { touching.Clear(); Collider.all.Clear(); Rigidbody.all.Clear(); };
 
@@ -143,7 +151,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < live.Length; j++)
                 {
                     Collider a = live[i], b = live[j];
-                    if (!a.isTrigger && !b.isTrigger) continue;
+                    if (!a.isTrigger && !b.isTrigger || ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
                     Rigidbody ra = a.attachedRigidbody, rbb = b.attachedRigidbody;
                     if ((ra == null && rbb == null) || (ra != null && ra == rbb)) continue;
                     if (Swept(a).Intersects(Swept(b))) now.Add((a, b));
