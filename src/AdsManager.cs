@@ -174,6 +174,7 @@ public class AdsManager : MonoBehaviour
         if (adFormat.Equals(FyberPlugin.AdFormat.REWARDED_VIDEO))
         {
             rewardedVideoAd = null;
+            GUIManagerMenu.instance.CloseAdBlocker();
             // UpdateAnalyticsParams uses the type saved by the last RequestReward, so the failure
             // is logged under the ad that was asked for.
             UpdateAnalyticsParams(adType);
@@ -193,6 +194,7 @@ public class AdsManager : MonoBehaviour
         // request clears the pending rewarded video.
         Utils.Log("OnRequestError: " + error.Description);
         rewardedVideoAd = null;
+        GUIManagerMenu.instance.CloseAdBlocker();
         UpdateAnalyticsParams(adType);
         AnalyticsManager.instance.CustomADFail();
     }
@@ -233,8 +235,8 @@ public class AdsManager : MonoBehaviour
     {
         Utils.Log("RequestReward: " + type);
 
-        // The blocker stays open while the request is pending and is closed in AdSuccess. The
-        // failure paths shown here never close it.
+        // The blocker stays open while the request is pending and is closed in AdSuccess or in
+        // the failure callbacks.
         GUIManagerMenu.instance.OpenAdBlocker();
 
         // adType must be set before Request, because the availability callbacks and ShowReward

@@ -151,9 +151,7 @@ public class AnalyticsManager : MonoBehaviour {
 	}
 	void AddAdsParams(ref GameEvent gameEvent){
 		gameEvent.AddParam(STRING_PARAMS.customADType.ToString(), GetString(STRING_PARAMS.customADType));
-		// The ad screen parameter is filled from the shared commonScreen value, not from a
-		// separate ad-screen entry. Set commonScreen before firing any ad event.
-		gameEvent.AddParam(STRING_PARAMS.customADScreen.ToString(), GetString(STRING_PARAMS.commonScreen));
+		gameEvent.AddParam(STRING_PARAMS.customADScreen.ToString(), GetString(STRING_PARAMS.customADScreen));
 		gameEvent.AddParam(STRING_PARAMS.customADName.ToString(), GetString(STRING_PARAMS.customADName));
 	}
 

@@ -63,10 +63,14 @@ public class GUIManagerMenu : MonoBehaviour
         }
     }
 
-    /// <summary>Hidden during a battle; back in the menu, shown again with the map brought up to date.</summary>
+    /// <summary>Hidden during a battle; in the menu, the map is the screen, brought up to date when shown again.</summary>
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         bool menu = LevelSettings.instance == null;
+        if (menu)
+        {
+            PersistentDataObject.instance.SetString(STRING_PARAMS.commonScreen, SCREENS.mapa.ToString());
+        }
         if (menu && !canvas.enabled)
         {
             LevelManager.instance.Refresh();

@@ -48,11 +48,11 @@ public class Quest : MonoBehaviour {
 	public void AddProgression(int amount){
 		Utils.Log ("ADD_PROGRESSION");
 		progress += amount;
-		if(progress < questProgression[UserManager.instance.level].target){
+		if(progress < target){
 
 		}else{
 			// Progress is clamped to the target so that overshooting still shows a full bar.
-			progress = questProgression[UserManager.instance.level].target;
+			progress = target;
 			completed = true;
 			QuestManager.instance.CompleteQuest (this);
 		}

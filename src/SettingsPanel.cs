@@ -39,6 +39,7 @@ public class SettingsPanel : MonoBehaviour
         {
             // Volume is only ever 0 or 1, an on/off switch.
             GameManager.instance.musicVolume = 1;
+            SoundManager.instance.PlayMusic(GameManager.instance.menuMusic, true);
         }
         else
         {

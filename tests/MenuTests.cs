@@ -33,6 +33,7 @@ public class MenuTests : GameTest
 
         Run("click SettingsButton", "click MusicOnButton", "click SoundsOnButton");
         Assert.Equal(1, SoundManager.instance.GetComponent<AudioSource>().volume);
+        Assert.True(SoundManager.instance.GetComponent<AudioSource>().isPlaying);
         Assert.All(SoundManager.instance.GetComponents<AudioSource>().Skip(1), s => Assert.Equal(1, s.volume));
         Restart();
         Assert.Equal(1, GameManager.instance.musicVolume);

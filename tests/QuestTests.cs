@@ -81,13 +81,27 @@ public class QuestTests : GameTest
         Assert.NotEqual(before[1], after[1]);
         Assert.Equal(3, after.Distinct().Count());
         Assert.Equal(1, GameManager.instance.totalVideos);
-        Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == "customADSuccess" && (string)e.Parameters["customADName"] == "refreshMission");
+        Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == "customADSuccess" && (string)e.Parameters["customADName"] == "refreshMission"
+            && (string)e.Parameters["customADScreen"] == "misiones" && (string)e.Parameters["commonScreen"] == "mapa");
 
         Environment.SetEnvironmentVariable("ADS_FILL", "nofill");
         Run("click QuestsPanel/Quest2/RefreshButton", "click BuyMorePanel/VideoButton", "wait 1.5");
         Assert.Equal(after, Quests.activeQuests.Select(q => q.quest.questType).ToArray());
         Assert.Equal(1, GameManager.instance.totalVideos);
         Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == "customADFail");
+        Assert.Null(Find("AdBlocker"));
+    }
+
+    [Fact]
+    public void AQuestMadeBeforeALevelUpCompletesAtItsOwnTarget()
+    {
+        StartVeteran();
+        UserManager.instance.AddStar(4);
+        Assert.Equal(1, UserManager.instance.level);
+        Quest quest = Quests.activeQuests[0].quest;
+        quest.AddProgression(5);
+        Assert.Equal(5, quest.progress);
+        Assert.True(Quests.activeQuests[0].completed);
     }
 
     [Fact]
