@@ -115,8 +115,6 @@ namespace Host
             else EngineLoop.Step(() => toggle.isOn = on);
         }
 
-        /// <summary>Tutorial blockers cover the controls the tutorial does not ask for.</summary>
-
         public void Press(float x, float y)
         {
             if (touching) { Input.TouchUp(); EngineLoop.Frames(1); }

@@ -71,11 +71,6 @@ public class StageInfo : MonoBehaviour
         return phase == PHASE.CONSTRUCTION;
     }
 
-    public int AliveEnemies()
-    {
-        return alive.Count;
-    }
-
     public void StartConstruction()
     {
         phase = PHASE.CONSTRUCTION;

@@ -28,7 +28,6 @@ namespace DG.Tweening
         internal virtual void Apply(float t) { }
         internal virtual float Span => delay + duration * Math.Max(loops, 1);
 
-        public bool IsActive() => !killed;
         public bool IsPlaying() => !killed && !complete;
         public void Play() { }
         public void Kill(bool complete = false)
@@ -62,7 +61,6 @@ namespace DG.Tweening
             duration = Length;
             return this;
         }
-        public Sequence AppendInterval(float interval) => Append(new Tweener(interval, () => _ => { }));
     }
 
     public static class DOTween

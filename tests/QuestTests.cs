@@ -61,7 +61,6 @@ public class QuestTests : GameTest
 
         Restart();
         Assert.Equal(2, GameManager.instance.questsState);
-        string[] old = Quests.activeQuests.Select(Describe).ToArray();
         GameManager.instance.lastQuestsReload = DateTime.Now.AddHours(-6).AddSeconds(-1);
         Run("click QuestsButton");
         Assert.Equal(1, GameManager.instance.questsState);
@@ -93,11 +92,12 @@ public class QuestTests : GameTest
     }
 
     [Fact]
-    public void AQuestMadeBeforeALevelUpCompletesAtItsOwnTarget()
+    public void AQuestMadeBeforeALevelUpCompletesAtItsOwnTargetInTheNextBattle()
     {
         StartVeteran();
         UserManager.instance.AddStar(4);
         Assert.Equal(1, UserManager.instance.level);
+        Run("click Level1", "click PlayButton", "wait 2");
         Quest quest = Quests.activeQuests[0].quest;
         quest.AddProgression(5);
         Assert.Equal(5, quest.progress);

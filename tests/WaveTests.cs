@@ -9,8 +9,8 @@ public class WaveTests : GameTest
 {
     static StageInfo Stage => LevelSettings.instance.stageInfo;
 
-    /// <summary>Kills the wave's enemies through the towers' and the arrows' own code paths: every
-    /// enemy on the field takes a tower's blow until none is left.</summary>
+    /// <summary>Kills the wave's enemies: each second, every enemy on the field takes 100 damage
+    /// (EnemyController.GetDamage) until the wave is over.</summary>
     void KillTheWave()
     {
         for (int i = 0; i < 40 && Stage.IsAction(); i++)
@@ -103,10 +103,11 @@ public class WaveTests : GameTest
     }
 
     [Fact]
-    public void AStrategicObjectIsRemovedForHalfItsPrice()
+    public void AStrategicObjectIsRemovedForHalfItsPriceAndAnExplosiveBarrelsKillIsCastForTheTowerQuests()
     {
         StartVeteran();
         UserManager.instance.strategics[0].GetComponent<GachaItem>().AddCards(1);
+        UserManager.instance.strategics[1].GetComponent<GachaItem>().AddCards(1);
         GameManager.instance.TutorialBarricadeDone();
         Run("click Level1", "click PlayButton", "wait 2", "touch 1095 470", "release", "click StrategicPanel/Element0");
         Assert.Equal("40", TextOf("HUD/Ectoplasm"));
@@ -115,6 +116,8 @@ public class WaveTests : GameTest
         Run("click RemoveButton");
         Assert.Equal("50", TextOf("HUD/Ectoplasm"));
         Assert.Empty(Object.FindObjectsOfType<StrategicObject>());
+        string log = Logged(() => Run("touch 1095 470", "release", "click StrategicPanel/Element1", "click StartButton", "wait 8"));
+        Assert.Contains("ADDPROGRESIONITEM2: STRATEGIC_EXPLOSIVE", log);
     }
 
     [Fact]

@@ -49,9 +49,8 @@ namespace DeltaDNA
     public class DDNA
     {
         public static DDNA Instance { get; } = new DDNA();
-        DDNA() => Engine.OnReset += () => { RecordedEvents.Clear(); HasStarted = false; };
+        DDNA() => Engine.OnReset += () => RecordedEvents.Clear();
         public string ClientVersion { get; set; }
-        public bool HasStarted { get; private set; }
         Logger.Level level = Logger.Level.WARNING;
         /// <summary>Every event recorded so far.</summary>
         public readonly List<EventBase> RecordedEvents = new List<EventBase>();
@@ -60,7 +59,6 @@ namespace DeltaDNA
 
         public void StartSDK(string environmentKey, string collectUrl, string engageUrl)
         {
-            HasStarted = true;
             Debug.Log("DDNA: started, client version " + ClientVersion);
         }
 

@@ -18,7 +18,6 @@ namespace SmartLocalization
         public static LanguageManager Instance => instance ?? (instance = new LanguageManager());
 
         Dictionary<string, string> texts = new Dictionary<string, string>();
-        public string CurrentLanguage { get; private set; }
         public event ChangeLanguageEventHandler OnChangeLanguage;
 
         LanguageManager() => Load("en");
@@ -31,11 +30,8 @@ namespace SmartLocalization
             if (!File.Exists(file)) { Debug.LogError("SmartLocalization: no language file for '" + code + "' at " + file); return false; }
             texts = XDocument.Load(file).Root.Elements("data")
                 .ToDictionary(d => (string)d.Attribute("name"), d => (string)d.Element("value") ?? "");
-            CurrentLanguage = code;
             return true;
         }
-
-        public bool IsLanguageSupported(string languageCode) => File.Exists(FileFor(languageCode));
 
         public void ChangeLanguage(string languageCode)
         {

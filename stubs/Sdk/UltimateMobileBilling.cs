@@ -22,7 +22,6 @@ public class UM_InAppProduct
     public string id;
     public float ActualPriceValue;
     public string CurrencyCode;
-    public string LocalizedPrice => ActualPriceValue.ToString("0.00") + " " + CurrencyCode;
 }
 
 public class UM_PurchaseResult

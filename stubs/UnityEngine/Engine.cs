@@ -35,8 +35,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static int frameCount { get; internal set; }
         internal static float levelStart;
@@ -93,7 +91,7 @@ namespace UnityEngine
         static string pendingScene;
         internal static string activeScene = "";
 
-        internal class InvokeEntry { public MonoBehaviour owner; public string method; public float at, repeat; }
+        internal class InvokeEntry { public MonoBehaviour owner; public string method; public float at; }
 
         // ---- reflection calls -------------------------------------------------------------
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -324,7 +322,7 @@ namespace UnityEngine
             foreach (InvokeEntry inv in invokes.ToArray())
             {
                 if (!invokes.Contains(inv) || Time.time < inv.at) continue;
-                if (inv.repeat >= 0) inv.at += Math.Max(inv.repeat, 1e-3f); else invokes.Remove(inv);
+                invokes.Remove(inv);
                 Call(inv.owner, inv.method);
             }
             foreach (Component c in tickers.ToArray())
@@ -520,6 +518,5 @@ namespace UnityEngine.SceneManagement
             Engine.asyncOps.Add(op);
             return op;
         }
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
     }
 }

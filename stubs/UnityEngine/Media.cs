@@ -13,7 +13,6 @@ namespace UnityEngine
 
     public class Texture : Object { }
     public class Texture2D : Texture { }
-    public class Font : Object { }
 
     /// <summary>Art is a blank placeholder: a sprite is only its name.</summary>
     public class Sprite : Object
@@ -26,10 +25,8 @@ namespace UnityEngine
     {
         public int renderQueue = 2000;
         public Color color = Color.white;
-        public Texture mainTexture;
         public Material() { }
         public Material(Material source) { name = source.name; color = source.color; }
-        public void SetColor(string property, Color c) { if (property == "_Color") color = c; }
     }
 
     public class Mesh : Object
@@ -52,8 +49,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake;
         public float time;
         bool playing, paused;
         public bool isPlaying => playing && !paused;
@@ -63,7 +58,6 @@ namespace UnityEngine
         public void Stop() { playing = false; paused = false; time = 0; }
         public void Pause() => paused = true;
         public void UnPause() => paused = false;
-        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
         void IFrameTick.FrameTick(float dt, float unscaled)
         {
             if (!isPlaying) return;
@@ -77,8 +71,6 @@ namespace UnityEngine
         public string functionName;
         public float time;
         public string stringParameter;
-        public float floatParameter;
-        public int intParameter;
     }
 
     public class AnimationClip : Object
@@ -86,7 +78,6 @@ namespace UnityEngine
         public float length = 1f;
         public WrapMode wrapMode;
         public bool legacy = true;
-        public float frameRate = 30f;
         internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
         public void AddEvent(AnimationEvent e) => events.Add(e);
     }
@@ -98,11 +89,9 @@ namespace UnityEngine
         public string name;
         public float speed = 1f;
         public float time;
-        public float weight = 1f;
         public bool enabled;
         public WrapMode wrapMode;
         public float length => clip.length;
-        public float normalizedTime { get => length > 0 ? time / length : 1f; set => time = value * length; }
     }
 
     /// <summary>Legacy animation: states advance on scaled time, fire their clip's events on the
@@ -110,15 +99,12 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable, IFrameTick
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         [SerializeField] List<AnimationState> states = new List<AnimationState>();
 
         internal override void OnAttached() => Engine.tickers.Add(this);
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() => states.GetEnumerator();
-        public int GetClipCount() => states.Count;
-        public AnimationClip GetClip(string name) => this[name]?.clip;
 
         public void AddClip(AnimationClip c, string newName)
         {
@@ -128,7 +114,6 @@ namespace UnityEngine
 
         public bool isPlaying => states.Any(s => s.enabled);
         public bool IsPlaying(string name) => this[name]?.enabled == true;
-        public string playingClip => states.FirstOrDefault(s => s.enabled)?.name;
 
         public bool Play() => clip != null && Play(clip.name);
         public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
@@ -206,7 +191,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material;
         public Material[] materials = new Material[0];
-        public Material sharedMaterial { get => material; set => material = value; }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
@@ -217,5 +201,5 @@ namespace UnityEngine
     }
     public class LineRenderer : Renderer { }
     public class MeshFilter : Component { public Mesh mesh = new Mesh(); }
-    public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
+    public class Light : Behaviour { public Color color = Color.white; }
 }

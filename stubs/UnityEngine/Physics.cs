@@ -13,16 +13,12 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 
     public class Camera : Behaviour
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
 
         public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z));
@@ -51,7 +47,6 @@ namespace UnityEngine
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public static class LayerMask
@@ -65,8 +60,6 @@ namespace UnityEngine
             names.Add(layerName);
             return names.Count - 1;
         }
-        public static string LayerToName(int layer) => layer < names.Count ? names[layer] : "";
-        public static int GetMask(params string[] layerNames) => layerNames.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
     }
 
     public class Collider : Component
@@ -102,12 +95,10 @@ namespace UnityEngine
         public float mass = 1f;
         public bool useGravity = true;
         public bool isKinematic;
-        public CollisionDetectionMode collisionDetectionMode;
         internal static readonly List<Rigidbody> all = new List<Rigidbody>();
         internal override void OnAttached() => all.Add(this);
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public void MovePosition(Vector3 p) => transform.position = p;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
@@ -190,13 +181,6 @@ namespace UnityEngine
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = ~0) => Hits(ray, maxDistance, layerMask).ToArray();
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = ~0)
-        {
-            hit = Hits(ray, maxDistance, layerMask).OrderBy(h => h.distance).FirstOrDefault();
-            return hit.collider != null;
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = ~0) =>
-            Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = ~0) =>
             Collider.all.Where(c => c.Live && (layerMask & (1 << c.gameObject.layer)) != 0 && Near(c.bounds, position, radius)).ToArray();

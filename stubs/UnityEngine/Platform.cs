@@ -13,23 +13,16 @@ using System.Text.Json;
 namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
-    public enum SystemLanguage { English, Spanish, Unknown }
 
     public static class Application
     {
         public static string persistentDataPath =>
             Path.GetFullPath(Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") is string p && p.Length > 0 ? p : "save");
         public static string version => "1.0";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static int targetFrameRate = 30;
         public static NetworkReachability internetReachability =>
             Environment.GetEnvironmentVariable("INTERNET_REACHABLE") == "0" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>Only logs the address; nothing is opened.</summary>
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     public static class Screen
@@ -37,7 +30,6 @@ namespace UnityEngine
         static int Setting(string name, int fallback) => int.TryParse(Environment.GetEnvironmentVariable(name), out int v) ? v : fallback;
         public static int width => Setting("SCREEN_WIDTH", 1920);
         public static int height => Setting("SCREEN_HEIGHT", 1080);
-        public static float dpi => 320f;
     }
 
     /// <summary>Key/value store written through to persistentDataPath/playerprefs.json.</summary>
@@ -68,8 +60,6 @@ namespace UnityEngine
             System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Values));
         }
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
@@ -96,7 +86,6 @@ namespace UnityEngine
         public static void LogError(object message) { errors.Add(message?.ToString()); Console.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { errors.Add(e.ToString()); Console.WriteLine("Exception: " + e); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0) { }
     }
 
     public static class Resources
@@ -146,12 +135,6 @@ namespace UnityEngine
         }
 
         public static Touch[] touches => current is Touch t ? new[] { t } : new Touch[0];
-        public static int touchCount => touches.Length;
-        public static Touch GetTouch(int index) => touches[index];
-        public static Vector3 mousePosition => current?.position ?? Vector2.zero;
-        public static bool GetMouseButton(int button) => current != null;
-        public static bool GetMouseButtonDown(int button) => current?.phase == TouchPhase.Began;
-        public static bool GetMouseButtonUp(int button) => current?.phase == TouchPhase.Ended;
     }
 }
 

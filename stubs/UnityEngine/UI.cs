@@ -66,21 +66,12 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-    public class Canvas : Behaviour
-    {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public static class RectTransformUtility
@@ -101,10 +92,8 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public Material material;
         public RectTransform rectTransform => (RectTransform)transform;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -113,10 +102,8 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Sprite overrideSprite;
         public Type type;
         public float fillAmount = 1f;
-        public bool preserveAspect;
     }
 
     public class RawImage : MaskableGraphic { public Texture texture; }
@@ -125,8 +112,6 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public int fontSize = 14;
-        public Font font;
-        public TextAnchor alignment;
     }
 
     public struct SpriteState
@@ -142,7 +127,6 @@ namespace UnityEngine.UI
         public Graphic targetGraphic;
         public SpriteState spriteState;
         public Image image { get => targetGraphic as Image ?? GetComponent<Image>(); set => targetGraphic = value; }
-        public bool IsInteractable() => interactable;
     }
 
     public class Button : Selectable
