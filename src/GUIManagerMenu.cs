@@ -70,10 +70,10 @@ public class GUIManagerMenu : MonoBehaviour
         if (menu)
         {
             PersistentDataObject.instance.SetString(STRING_PARAMS.commonScreen, SCREENS.mapa.ToString());
-        }
-        if (menu && !canvas.enabled)
-        {
-            LevelManager.instance.Refresh();
+            if (!canvas.enabled)
+            {
+                LevelManager.instance.Refresh();
+            }
         }
         canvas.enabled = menu;
     }
