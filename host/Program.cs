@@ -22,7 +22,7 @@ namespace Host
 
     public static class Program
     {
-        const string Usage = "usage: dotnet run --project host [-- --data DIR] [--offline] [--ads fill|nofill|abort] [--seed N] [--screen WxH]";
+        const string Usage = "usage: dotnet run --project host [-- --data DIR] [--offline] [--ads fill|nofill|abort|error] [--seed N] [--screen WxH]";
 
         public static int Main(string[] args)
         {

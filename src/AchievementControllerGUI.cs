@@ -42,7 +42,7 @@ public class AchievementControllerGUI : MonoBehaviour {
         achievementScroll = achievementMenu.FindChild<SGScroll>("1_scroll_List");
 
         // Create a panel achivement for every achivement
-        foreach (Achievement achievement in achievementController.GetAchievements()) {
+        foreach (Achievement achievement in achievementController.GetAchievements().Values) {
 			SGImage achievementTest = SGUtils.CreateSGObject<SGImage>(achievement.GetName(), "Prefabs/GUI/sceneS/InitMenu/Achievements/AchievementItemTest");
 
 			achievementTest.FindChild<SGImage>("0_image_Icon").SetImageTexture(achievement.GetNormalIcon());
@@ -62,7 +62,7 @@ public class AchievementControllerGUI : MonoBehaviour {
 
     public void loadAchievements() {
 
-        foreach (Achievement achievement in achievementController.GetAchievements()) {
+        foreach (Achievement achievement in achievementController.GetAchievements().Values) {
 			SGImage achievementTest = achievementScroll.FindChild<SGImage>(achievement.GetName());
 
             if (achievement.IsUnlocked()) {

@@ -326,29 +326,24 @@ public class AdsManager : MonoBehaviour
         PersistentDataObject.instance.SetString(STRING_PARAMS.customADScreen, SCREENS.batalla.ToString());
 
         Utils.Log("Continue Level video closed with result: " + result.Status + "and message: " + result.Message);
-        // Only a status of OK is handled; any other status skips both the reward and the failure
-        // UI, so the screen gets neither callback.
-        if (result.Status.Equals(AdStatus.OK))
+        // The reward is granted only for an OK status with the message "CLOSE_FINISHED"; any other
+        // result, an error status included, counts as an interrupted video.
+        if (result.Status.Equals(AdStatus.OK) && (result.Message).Equals("CLOSE_FINISHED"))
         {
-            // The reward is granted only when the message is exactly "CLOSE_FINISHED"; any other
-            // message with an OK status counts as an interrupted video.
-            if ((result.Message).Equals("CLOSE_FINISHED"))
-            {
-                // The total is updated in memory, shown and then persisted, so the stored count
-                // matches the displayed one.
-                GameManager.instance.totalVideos += 1;
-                GameManager.instance.UpdateVideosInfo();
+            // The total is updated in memory, shown and then persisted, so the stored count
+            // matches the displayed one.
+            GameManager.instance.totalVideos += 1;
+            GameManager.instance.UpdateVideosInfo();
 
-                PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
-                LevelSettings.instance.guiManager.OnVideoSuccess();
+            PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
+            LevelSettings.instance.guiManager.OnVideoSuccess();
 
-                AnalyticsManager.instance.CustomADSuccess(AD_TYPES.CONTINUE_LEVEL);
-            }
-            else
-            {
-                LevelSettings.instance.guiManager.OnVideoFailed();
-                AnalyticsManager.instance.CustomADInterrupt();
-            }
+            AnalyticsManager.instance.CustomADSuccess(AD_TYPES.CONTINUE_LEVEL);
+        }
+        else
+        {
+            LevelSettings.instance.guiManager.OnVideoFailed();
+            AnalyticsManager.instance.CustomADInterrupt();
         }
     }
 
@@ -361,23 +356,20 @@ public class AdsManager : MonoBehaviour
         PersistentDataObject.instance.SetString(STRING_PARAMS.customADScreen, SCREENS.cofre.ToString());
 
         Utils.Log("Item Extra video closed with result: " + result.Status + "and message: " + result.Message);
-        if (result.Status.Equals(AdStatus.OK))
+        if (result.Status.Equals(AdStatus.OK) && (result.Message).Equals("CLOSE_FINISHED"))
         {
-            if ((result.Message).Equals("CLOSE_FINISHED"))
-            {
-                GameManager.instance.totalVideos += 1;
-                GameManager.instance.UpdateVideosInfo();
+            GameManager.instance.totalVideos += 1;
+            GameManager.instance.UpdateVideosInfo();
 
-                PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
-                GUIManagerMenu.instance.chestPanelScript.OnVideoSuccess();
+            PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
+            GUIManagerMenu.instance.chestPanelScript.OnVideoSuccess();
 
-                AnalyticsManager.instance.CustomADSuccess(AD_TYPES.ITEM_EXTRA);
-            }
-            else
-            {
-                GUIManagerMenu.instance.chestPanelScript.OnVideoFailed();
-                AnalyticsManager.instance.CustomADInterrupt();
-            }
+            AnalyticsManager.instance.CustomADSuccess(AD_TYPES.ITEM_EXTRA);
+        }
+        else
+        {
+            GUIManagerMenu.instance.chestPanelScript.OnVideoFailed();
+            AnalyticsManager.instance.CustomADInterrupt();
         }
     }
 
@@ -390,23 +382,20 @@ public class AdsManager : MonoBehaviour
         PersistentDataObject.instance.SetString(STRING_PARAMS.customADScreen, SCREENS.cofre.ToString());
 
         Utils.Log("Multiply Gold video closed with result: " + result.Status + "and message: " + result.Message);
-        if (result.Status.Equals(AdStatus.OK))
+        if (result.Status.Equals(AdStatus.OK) && (result.Message).Equals("CLOSE_FINISHED"))
         {
-            if ((result.Message).Equals("CLOSE_FINISHED"))
-            {
-                GameManager.instance.totalVideos += 1;
-                GameManager.instance.UpdateVideosInfo();
+            GameManager.instance.totalVideos += 1;
+            GameManager.instance.UpdateVideosInfo();
 
-                PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
-                GUIManagerMenu.instance.chestPanelScript.OnVideoSuccess();
+            PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
+            GUIManagerMenu.instance.chestPanelScript.OnVideoSuccess();
 
-                AnalyticsManager.instance.CustomADSuccess(AD_TYPES.MULTIPLY_GOLD);
-            }
-            else
-            {
-                GUIManagerMenu.instance.chestPanelScript.OnVideoFailed();
-                AnalyticsManager.instance.CustomADInterrupt();
-            }
+            AnalyticsManager.instance.CustomADSuccess(AD_TYPES.MULTIPLY_GOLD);
+        }
+        else
+        {
+            GUIManagerMenu.instance.chestPanelScript.OnVideoFailed();
+            AnalyticsManager.instance.CustomADInterrupt();
         }
     }
 
@@ -419,23 +408,20 @@ public class AdsManager : MonoBehaviour
         PersistentDataObject.instance.SetString(STRING_PARAMS.customADScreen, SCREENS.mapa.ToString());
 
         Utils.Log("Refill Energy video closed with result: " + result.Status + "and message: " + result.Message);
-        if (result.Status.Equals(AdStatus.OK))
+        if (result.Status.Equals(AdStatus.OK) && (result.Message).Equals("CLOSE_FINISHED"))
         {
-            if ((result.Message).Equals("CLOSE_FINISHED"))
-            {
-                GameManager.instance.totalVideos += 1;
-                GameManager.instance.UpdateVideosInfo();
+            GameManager.instance.totalVideos += 1;
+            GameManager.instance.UpdateVideosInfo();
 
-                PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
-                GUIManagerMenu.instance.playerInfoPanelScript.RechargeEnergy();
+            PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
+            GUIManagerMenu.instance.playerInfoPanelScript.RechargeEnergy();
 
-                AnalyticsManager.instance.CustomADSuccess(AD_TYPES.REFILL_ENERGY);
-            }
-            else
-            {
-                GUIManagerMenu.instance.chestPanelScript.OnVideoFailed();
-                AnalyticsManager.instance.CustomADInterrupt();
-            }
+            AnalyticsManager.instance.CustomADSuccess(AD_TYPES.REFILL_ENERGY);
+        }
+        else
+        {
+            GUIManagerMenu.instance.chestPanelScript.OnVideoFailed();
+            AnalyticsManager.instance.CustomADInterrupt();
         }
     }
 
@@ -448,24 +434,21 @@ public class AdsManager : MonoBehaviour
         PersistentDataObject.instance.SetString(STRING_PARAMS.customADScreen, SCREENS.misiones.ToString());
 
         Utils.Log("Refresh Mission video closed with result: " + result.Status + "and message: " + result.Message);
-        if (result.Status.Equals(AdStatus.OK))
+        if (result.Status.Equals(AdStatus.OK) && (result.Message).Equals("CLOSE_FINISHED"))
         {
-            if ((result.Message).Equals("CLOSE_FINISHED"))
-            {
 
-                GameManager.instance.totalVideos += 1;
-                GameManager.instance.UpdateVideosInfo();
+            GameManager.instance.totalVideos += 1;
+            GameManager.instance.UpdateVideosInfo();
 
-                PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
-                QuestManager.instance.ChangeQuest();
+            PersistentDataObject.instance.SetInt(INT_PARAMS.commonTotalVideos, GameManager.instance.totalVideos);
+            QuestManager.instance.ChangeQuest();
 
-                AnalyticsManager.instance.CustomADSuccess(AD_TYPES.CHANGE_QUEST);
-            }
-            else
-            {
-                AnalyticsManager.instance.CustomADInterrupt();
-                QuestManager.instance.OnVideoFailed();
-            }
+            AnalyticsManager.instance.CustomADSuccess(AD_TYPES.CHANGE_QUEST);
+        }
+        else
+        {
+            AnalyticsManager.instance.CustomADInterrupt();
+            QuestManager.instance.OnVideoFailed();
         }
     }
 

@@ -571,11 +571,9 @@ public class AnimationFraileController : AnimationEnemyController
 
                 string animation = "Magia_Fraile";
                 
-                // This reads the Animation on this GameObject, not animationController on the
-                // "Model" child.
-                GetComponent<Animation>()[ animation ].speed = offsetFrozen;
+                animationController[ animation ].speed = offsetFrozen;
             
-                GetComponent<Animation>().CrossFade( animation, 0.2f );
+                animationController.CrossFade( animation, 0.2f );
 
                 currentAnimation = animation;
                 
@@ -585,9 +583,9 @@ public class AnimationFraileController : AnimationEnemyController
             {
                 string animation = "Ciclo_Caminar_Fraile";
 
-                GetComponent<Animation>()[ animation ].speed = offsetFrozen;
+                animationController[ animation ].speed = offsetFrozen;
             
-                GetComponent<Animation>().CrossFade( animation, 0.2f );
+                animationController.CrossFade( animation, 0.2f );
 
                 currentAnimation = animation;
                 
@@ -1105,9 +1103,9 @@ public class AnimationFraileController : AnimationEnemyController
 
                 string animation = "Magia_Fraile";
                 
-                GetComponent<Animation>()[ animation ].speed = offsetFrozen;
+                animationController[ animation ].speed = offsetFrozen;
             
-                GetComponent<Animation>().CrossFade( animation, 0.2f );
+                animationController.CrossFade( animation, 0.2f );
 
                 currentAnimation = animation;
                 

@@ -208,8 +208,7 @@ public class ArmoryLevelItemsContainerController : MonoBehaviour
 
         float topLevel = newLevel;
 
-		lastItem = Mathf.Clamp(lastItem, 0, currentItems.Count - 1);
-		var currentItem = currentItems[lastItem];
+		var currentItem = currentItems[Mathf.Clamp(lastItem, 0, currentItems.Count - 1)];
 		if (lastItem > -1 && newLevel >= currentLevel)
 		{
 			fraction = newLevel / perSegment;

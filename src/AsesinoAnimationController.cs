@@ -17,13 +17,14 @@ public class AsesinoAnimationController : EnemyAnimationController
 		
 		GetAnimations ();
 		
-		// The clip calls ThrowAttack 3 s into the assassin attack. This event is added every time
-		// an instance wakes up, and the clip may be shared between instances.
+		// The clip calls ThrowAttack 3 s into the assassin attack. The clip may be shared between
+		// instances, so the event is added only if no instance has added it yet.
 		AnimationEvent attackGalo = new AnimationEvent();
 		attackGalo.functionName = "ThrowAttack";
 		attackGalo.time = 3.0f;
 		
-		enemyAnim [ataqueAsesinoAnim].clip.AddEvent(attackGalo);
+		if (System.Array.Find(enemyAnim [ataqueAsesinoAnim].clip.events, e => e.functionName == attackGalo.functionName) == null)
+			enemyAnim [ataqueAsesinoAnim].clip.AddEvent(attackGalo);
 	}
 
 	protected void GetAnimations(){

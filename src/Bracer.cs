@@ -54,9 +54,9 @@ public class Bracer : MonoBehaviour
 
 		public void SetImproveByBow (float f)
 		{
-				// Scales the elapsed reload time. For example, f = 0.2 with 5 s elapsed leaves 4
-				// s.
-				this.currentTimeReload = this.currentTimeReload * (1f - f);
+				// Scales up the elapsed reload time, so the skill is ready sooner, never past the
+				// full reload. For example, f = 0.2 with 5 s elapsed gives 6 s.
+				this.currentTimeReload = Mathf.Min (this.currentTimeReload * (1f + f), this.reloadTimeSkill);
 		}
 
 		public void Update ()

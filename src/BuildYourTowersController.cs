@@ -216,6 +216,9 @@ public class BuildYourTowersController : MonoBehaviour {
 	private void RestartOrQUit()
 	{
 	    OptionsPanel.OnRestartQuitGame -= RestartOrQUit;
+		this.ectoplasmCollector.UpdateSoulsEvent -= CheckForBuildables;
+		OptionsPanel.OnPauseRaiseEvent -= Pause;
+		OptionsPanel.OnPauseDismissEvent -= Resume;
 
 	    SoundPool.StopOneSound(0.2f, MUSIC_THEME);
         if(this.fingerTutorial != null)

@@ -97,11 +97,11 @@ public class ButtonCooldown : MonoBehaviour {
         // cooldownTime is in hours, so 2 gives 7200 seconds.
         cooldown = cooldownTime * 60 * 60;
     
-        // futureDate holds seconds since midnight. If it is still ahead, only the remainder
-        // counts: 50000 against 46400 now leaves 3600.
-        if(savedData.futureDate - (int)DateTime.Now.TimeOfDay.TotalSeconds > 0)
+        // futureDate holds the end in Unix seconds. A resumed cooldown keeps only the remainder
+        // (50000 against 46400 now leaves 3600), and none once that end has passed.
+        if(savedData.futureDate > 0)
         {
-            cooldown = savedData.futureDate - (int)DateTime.Now.TimeOfDay.TotalSeconds;
+            cooldown = Math.Max(savedData.futureDate - (int)DateTimeOffset.Now.ToUnixTimeSeconds(), 0);
         }
 
         TimeSpan time = new TimeSpan(0, 0, cooldown);
@@ -117,7 +117,7 @@ public class ButtonCooldown : MonoBehaviour {
         // Only a fresh cooldown writes futureDate, so a resumed one keeps its first end time.
         if(savedData.futureDate <= 0)
         {
-            savedData.futureDate = (int)targetDate.TimeOfDay.TotalSeconds;
+            savedData.futureDate = (int)new DateTimeOffset(targetDate).ToUnixTimeSeconds();
         }
         
         TimeSpan time = new TimeSpan();
@@ -149,7 +149,7 @@ public class ButtonCooldown : MonoBehaviour {
         if(bType == ButtonType.COINS)
         {
             priceText.gameObject.SetActive(true);
-            priceText.text = priceIncrement.ToString();
+            priceText.text = chestPrice.ToString();
         }
         else
         {

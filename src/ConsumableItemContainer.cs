@@ -101,7 +101,7 @@ public class ConsumableItemContainer : MonoBehaviour, IClickable
 			ArmoryController.Instance.SetEnabled(false);
             ConsumableItemPurchaseDialogController.Instance.Show(item.Info, (amount, price) =>
             {
-                LogPurchase(item, amount);
+                LogPurchase(item, price);
                 ArmoryController.Instance.SetEnabled(true);
                 item.AddAmount(amount);
             }, () => 
@@ -111,10 +111,10 @@ public class ConsumableItemContainer : MonoBehaviour, IClickable
         }
     }
 
-    private void LogPurchase(ConsumableItemButton item, int amount)
+    private void LogPurchase(ConsumableItemButton item, int price)
     {
         string itemTypeForGA = GAManager.Instance.GetQuiverElementNameFormat(item.Info.gameObject);
-        SkullAnalytics.LogResources(GameAnalyticsSDK.GAResourceFlowType.Sink, item.Info.GetPrice(), SkullAnalytics.ItemType.Purchase, itemTypeForGA);
+        SkullAnalytics.LogResources(GameAnalyticsSDK.GAResourceFlowType.Sink, price, SkullAnalytics.ItemType.Purchase, itemTypeForGA);
     }
 
     private void FillItems<T>()

@@ -107,9 +107,8 @@ public class ElectricArrowTutorial : MonoBehaviour {
 
     private IEnumerator ShotTutorialCoroutine() {
         var theEnemy = trackedEnemyCollider.GetComponentInParent<EnemyIAController>();
-        // GameObject.Find returns the first active object named "CriticalHead" anywhere in the
-        // scene.
-        var head = GameObject.Find("CriticalHead").transform;
+        // The reticle aims at the "CriticalHead" under the tracked enemy, at any depth.
+        var head = System.Array.Find(theEnemy.GetComponentsInChildren<Transform>(), t => t.name == "CriticalHead");
         Vector2 enemyScreenPosition = Camera.main.WorldToViewportPoint(head.position);
         // Flips viewport y to a top-left origin. For example, y 0.3 becomes 0.7.
         enemyScreenPosition.y = 1f - enemyScreenPosition.y;

@@ -80,5 +80,6 @@ public class HitAnimation : MonoBehaviour
 		{
 				GetComponent<MeshRenderer> ().enabled = false;
 				yield return new WaitForSeconds (speed * 10f);
+				Destroy (this.gameObject);
 		}
 }

@@ -259,5 +259,6 @@ public class InputController : MonoBehaviour
 	public void DoReset()
 	{
 		detectTapTime = false;
+		currentTapTime = 0;
 	}
 }

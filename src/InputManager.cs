@@ -130,11 +130,11 @@ public class InputManager : MonoBehaviour {
             sensivityRotate = sensivityRange[3];
         }
 
-        // Aiming touches must have x between 10% of the reference width and the full reference
-        // width. With a reference width of 1080, that is 108..1080. Touch positions are screen
-        // pixels, so this band depends on the reference width, not the screen.
-        maxTouchPosition = referenceResolution.x;
-        minTouchPosition = referenceResolution.x * 0.1f;
+        // Aiming touches must have x between 10% of the screen width and the full screen width.
+        // With a screen width of 1080, that is 108..1080. Touch positions are screen pixels, so
+        // the band is measured on the screen, not on the reference resolution.
+        maxTouchPosition = Screen.width;
+        minTouchPosition = Screen.width * 0.1f;
         // Dividing by the reference size turns pixel deltas into fractions. For example, 0.1 /
         // 1080 gives about 0.0000926 per pixel before the deltaTime scaling.
         sensivityTranslateX = sensivityTranslate / referenceResolution.x;
@@ -268,6 +268,8 @@ public class InputManager : MonoBehaviour {
     {
         moveFinger = -1;
         shootFinger = -1;
+        if (waitForIdleTenseCoroutine != null)
+            StopCoroutine(waitForIdleTenseCoroutine);
         if (stageInfo.IsAction())
         {
             Utils.Log("Distense");
@@ -295,6 +297,8 @@ public class InputManager : MonoBehaviour {
     {
         moveFinger = -1;
         shootFinger = -1;
+        if (waitForIdleTenseCoroutine != null)
+            StopCoroutine(waitForIdleTenseCoroutine);
         Utils.Log("Distense");
     }
 
@@ -378,7 +382,7 @@ public class InputManager : MonoBehaviour {
 
     private bool CheckTouchEnded(Touch t = default(Touch))
     {
-        if(t.phase == TouchPhase.Ended)
+        if(t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
         {
             return true;
         }
@@ -410,9 +414,9 @@ public class InputManager : MonoBehaviour {
         else if (Mathf.Abs(deltaPosX) >= aceleratePointNormal)
             acelerateFactorX = 1.5f;
         if (Mathf.Abs(deltaPosY) >= aceleratePointBig)
-            acelerateFactorY = 1.5f;
+            acelerateFactorY = 2;
         else if (Mathf.Abs(deltaPosY) >= aceleratePointNormal)
-            acelerateFactorY =2 ;
+            acelerateFactorY = 1.5f;
 
         deltaPosX *= acelerateFactorX;
         deltaPosY *= acelerateFactorY;
@@ -445,8 +449,10 @@ public class InputManager : MonoBehaviour {
         deltaRotX *= Time.deltaTime * sensivityRotateX;
         deltaRotY *= Time.deltaTime * sensivityRotateY;
         // Vertical finger motion drives pitch (euler x), and horizontal motion drives yaw (euler
-        // y). Roll stays at the rest value.
-        newEA = new Vector3(modelTransform.localEulerAngles.x + deltaRotY, modelTransform.localEulerAngles.y + deltaRotX, moveBowDelimeter.getInitRotation().z);
+        // y). Roll stays at the rest value. The angles read back are taken relative to the rest
+        // pose, so 359 just below a rest of 0 counts as -1, not as 359.
+        newEA = new Vector3(moveBowDelimeter.getInitRotation().x + Mathf.DeltaAngle(moveBowDelimeter.getInitRotation().x, modelTransform.localEulerAngles.x) + deltaRotY,
+            moveBowDelimeter.getInitRotation().y + Mathf.DeltaAngle(moveBowDelimeter.getInitRotation().y, modelTransform.localEulerAngles.y) + deltaRotX, moveBowDelimeter.getInitRotation().z);
         newEA.x = Mathf.Clamp(newEA.x, moveBowDelimeter.getInitRotation().x + moveBowDelimeter.minRotateX , moveBowDelimeter.getInitRotation().x + moveBowDelimeter.maxRotateX);
         newEA.y = Mathf.Clamp(newEA.y , moveBowDelimeter.getInitRotation().y + moveBowDelimeter.minRotateY , moveBowDelimeter.getInitRotation().y + moveBowDelimeter.maxRotateY);
         modelTransform.localEulerAngles = newEA;
@@ -473,7 +479,7 @@ public class InputManager : MonoBehaviour {
         touchRay = LevelSettings.instance.gameCamera.ScreenPointToRay(touchPos);
         touchHits = Physics.RaycastAll(touchRay);
 
-        Debug.DrawLine(touchRay.origin, touchRay.direction, Color.green, 1000f);
+        Debug.DrawLine(touchRay.origin, touchRay.origin + touchRay.direction * 1000f, Color.green, 1000f);
 
         if (stageInfo.IsAction())
         {

@@ -117,10 +117,12 @@ public class ItemLevelController : MonoBehaviour
         else if (currentStatus == ItemLevelStatus.Available || currentStatus == ItemLevelStatus.Unlocked)
         {
             card.texture = info.shopIcon;
+            card.color = Color.white;
         }
         else
         {            
             card.texture = TweakableInfo.GetCardTextureForRarity(info.rarity);
+            card.color = Color.white;
         }
     }
 

@@ -91,8 +91,8 @@ public class LoadingScreenInit : MonoBehaviour
         // Activar la escena
         if(GameManager.instance.tutorialDone)
         {
-            // Only this branch lets the async load activate; in the tutorial branch it stays held
-            // and a direct LoadScene is used instead.
+            // Both branches let the async load activate, so no held load is left to block later
+            // ones; the tutorial branch first records the tutorial battle's analytics.
             async.allowSceneActivation = true;
         }
         else
@@ -154,9 +154,9 @@ public class LoadingScreenInit : MonoBehaviour
 
             AnalyticsManager.instance.MissionStarted();
 
-            // Synchronous load of the battle scene; the step below runs after this call, still
-            // before the coroutine resumes.
-            SceneManager.LoadScene("2_Level");
+            // The battle scene (2_Level, the only scene loaded here before the tutorial is done)
+            // activates once this coroutine yields; the step below runs before that.
+            async.allowSceneActivation = true;
 
             // The FTUE step is logged only while both the tutorial and the FTUE are still pending.
             if (!GameManager.instance.tutorialDone && !GameManager.instance.ftueDone)

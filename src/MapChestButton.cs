@@ -109,6 +109,8 @@ public class MapChestButton : MonoBehaviour
         Utils.Log("UnlockChest");
 
         // Typo de DOTween para generar la "sacudida" del cofre
+        if (shakeTween != null)
+            shakeTween.Kill(true);
         shakeTween = this.transform.DOShakePosition(3, 5, 30, 90f, false, true).SetLoops(-1).SetEase(Ease.InOutExpo);
         glowChest.gameObject.SetActive(true);
         state = LevelManager.CHEST_STATE.UNLOCKED;

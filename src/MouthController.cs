@@ -67,15 +67,17 @@ public class MouthController : MonoBehaviour {
 
 
   /// <summary>
-  /// Uses indices 0 to 2, so mouthsList needs three entries. Invokes still pending do nothing once
-  /// stopFlag is set.
+  /// Uses indices 0 to 2, so mouthsList needs three entries. Invokes still pending are cancelled,
+  /// so a PlayMouth soon after starts one chain only.
   /// </summary>
   public void StopMouth () {
+    CancelInvoke();
     invokeMouthChange = false;
     stopFlag = true;
     SetMouthEnabled(0, true);
     SetMouthEnabled(2, false);
     SetMouthEnabled(1, false);
+    state = MouthState.CLOSE;
   }
 
   public List<GameObject> mouthsList;

@@ -349,7 +349,7 @@ public class PoolFX : MonoBehaviour {
         RaycastHit hit;
         Vector3 point = Vector3.zero;
         Vector3 normal = Vector3.zero;
-        if (Physics.Raycast(transform.position, -Vector3.up, out hit, (1 << head.value))) {
+        if (Physics.Raycast(transform.position, -Vector3.up, out hit, Mathf.Infinity, (1 << head.value))) {
             normal = hit.normal;
             point = hit.point;
         }

@@ -16,7 +16,7 @@ public static class PotionCounter
 	/// This is equality, so only the exact third stamina potion completes it; a fourth reads false.
 	/// </summary>
 	public static bool WellHydratedAchievementCompleted { get { return staminaPotionCounter == MAX_STAMINA_IN_BATTLE; } }
-	public static bool GrenadierAchievementCompleted { get { return Potions == MAX_POTIONS; } }
+	public static bool GrenadierAchievementCompleted { get { return Potions >= MAX_POTIONS; } }
 
 	/// <summary>
 	/// Potions is left untouched; it is a lifetime total.

@@ -41,8 +41,8 @@ public class PrefabLoad : MonoBehaviour {
 	public void Unload(){
 		prefabList.Clear ();
 		numPrefabsLoaded = prefabList.Count;
-		// prefabList is null from here on; Load or LoadCoroutine throw until it is reassigned.
-		prefabList = null;
+		// An empty list, not null, so Load or LoadAsync can run again.
+		prefabList = new List<GameObject>();
 		Resources.UnloadUnusedAssets();
 		
 		OnUnloadEndedEvent();

@@ -125,7 +125,7 @@ public class ScreenControllerGUI : SGImage
 			{
 			case State.INITMENU:
 			{
-				if (currentMusic != MUSIC_SOUND)
+				if (currentMusic != PRELOAD_SOUND)
 				{
 					SoundPool.StopOneSound(0.2f, currentMusic);
 					SoundPool.PlaySound(PRELOAD_SOUND, SoundPool.SoundType.MUSIC_ONE);
@@ -189,7 +189,7 @@ public class ScreenControllerGUI : SGImage
 			{
 			case State.INITMENU:
 			{
-				if (currentMusic != MUSIC_SOUND)
+				if (currentMusic != PRELOAD_SOUND)
 				{
 					SoundPool.StopOneSound(0.2f, currentMusic);
 					SoundPool.PlaySound(PRELOAD_SOUND, SoundPool.SoundType.MUSIC_ONE);

@@ -327,10 +327,10 @@ public static class SkullAnalytics
                     AddToString(ref ElementalArrowsStats, amount);
                     break;
                 case 1:
-                    AddToString(ref MultipleArrowsStats, amount);
+                    AddToString(ref AreaArrowsStats, amount);
                     break;
                 case 2:
-                    AddToString(ref AreaArrowsStats, amount);
+                    AddToString(ref MultipleArrowsStats, amount);
                     break;
                 default:
                     Debug.LogError("Maths error!!!");

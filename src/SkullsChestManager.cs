@@ -117,7 +117,7 @@ public class SkullsChestManager : MonoBehaviour
         if(skullsGained > 0 || !GameManager.instance.firstSkullChestOpened || System.DateTime.Compare(System.DateTime.Now, GameManager.instance.nextSkullChestUnlock) >= 0)
         {
             Utils.Log("SkullChestUnlocked");
-            AddSkulls(GameManager.instance.skullsGained);
+            AddSkulls(GameManager.instance.skullsGained - skullsGained);
             UnlockSkullChest();
 
             if(skullsGained >= maxSkulls)
@@ -230,6 +230,10 @@ public class SkullsChestManager : MonoBehaviour
 
         skullChestImage.sprite = skullChestOn;
 
+        if(scaleTween != null)
+        {
+            scaleTween.Kill();
+        }
         scaleTween = DOTween.Sequence().Append(skullChestButton.transform.DOScale(1.05f, 0.5f).SetDelay(1f).SetLoops(3, LoopType.Yoyo)).SetLoops(-1, LoopType.Yoyo);
         scaleTween.Play();
         skullFill.sprite = fullSprite;
@@ -250,6 +254,7 @@ public class SkullsChestManager : MonoBehaviour
     {
         skullChestButton.onClick.RemoveAllListeners();
 
+        unlockTime = System.DateTime.Today.AddHours(15);
         if(System.DateTime.Compare(System.DateTime.Now, unlockTime) < 0)
             GameManager.instance.nextSkullChestUnlock = unlockTime;
         else

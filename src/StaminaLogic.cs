@@ -15,6 +15,7 @@ public class StaminaLogic : MonoBehaviour {
 	private int improveRechargeStamina;
 	private int improveCostStamina;
 	private bool infinityStaminaFlag;
+	private Coroutine infinityStaminaRoutine;
 	// Use this for initialization
 	void Awake()
 	{
@@ -106,7 +107,10 @@ public class StaminaLogic : MonoBehaviour {
 
 	public void ActiveInfinityStamina(float t)
 	{
-		StartCoroutine (InfinityStamina (t));
+		if (infinityStaminaRoutine != null) {
+			StopCoroutine (infinityStaminaRoutine);
+		}
+		infinityStaminaRoutine = StartCoroutine (InfinityStamina (t));
 
 	}
 	public void ActiveMinSkillStamina(float f)

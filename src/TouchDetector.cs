@@ -262,7 +262,7 @@ public class TouchDetector : MonoBehaviour
 		}
 		else if (Input.GetMouseButton(0))
 		{
-			if (state == ESwipeState.NONE)
+			if (state == ESwipeState.BEGIN)
 			{
 				elapsedTime += Time.deltaTime;
 				// The first swipe needs the press held past minTimeForSwipe and some movement
@@ -293,7 +293,7 @@ public class TouchDetector : MonoBehaviour
 				EmitLastSwipe(swipe);
 			}
 			// Emit click event
-			else if (state == ESwipeState.NONE)
+			else if (state == ESwipeState.BEGIN)
 			{
 				EmitTouchUp();
 			}

@@ -28,6 +28,7 @@ public class TutorialManager : MonoBehaviour
     #region Private variables
 
     private Coroutine deactivateBracerRoutine;
+    private Coroutine activateHandRoutine;
     int deviceType;
 
     #endregion
@@ -164,7 +165,7 @@ public class TutorialManager : MonoBehaviour
 
     public void ActivateHand(float time = 0)
     {
-        StartCoroutine(ActivateHandDelayed(time));
+        activateHandRoutine = StartCoroutine(ActivateHandDelayed(time));
     }
 
     /// <summary>
@@ -197,6 +198,10 @@ public class TutorialManager : MonoBehaviour
 
     public void DeactivateHand()
     {
+        if (activateHandRoutine != null)
+        {
+            StopCoroutine(activateHandRoutine);
+        }
         hand.SetActive(false);
         tutorialCamera.SetActive(false);
     }

@@ -453,6 +453,7 @@ public class UserManager : MonoBehaviour
 
 			if(checkTimeRoutine != null){
 				StopCoroutine(checkTimeRoutine);
+				checkTimeRoutine = null;
 			}
 		}else{
 			string energyNotificationText = LanguageManager.Instance.GetTextValue("NOTIFICATION_ENERGY").Replace("\\n","\n");
@@ -536,6 +537,7 @@ public class UserManager : MonoBehaviour
 
 			if(checkTimeRoutine != null){
 				StopCoroutine(checkTimeRoutine);
+				checkTimeRoutine = null;
 			}
 			GUIManagerMenu.instance.playerInfoPanelScript.DeactivateEnergyTimer();
 		}

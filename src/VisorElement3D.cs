@@ -108,9 +108,8 @@ public class VisorElement3D : MonoBehaviour {
 							
 				foreach(Renderer hemiclip in renderer_element)
 				{
-					// This changes sharedMaterial, which affects every renderer that uses the same
-					// material, not only this copy.
-					hemiclip.sharedMaterial.SetFloat("_HemisphereAmount", 1f);
+					// Renderer.material gives this copy its own instance; other enemies keep the shared one.
+					hemiclip.material.SetFloat("_HemisphereAmount", 1f);
 				}
 			}
 			else
@@ -123,7 +122,7 @@ public class VisorElement3D : MonoBehaviour {
 								
 					foreach(Renderer hemiclip in renderer_element)
 					{
-						hemiclip.sharedMaterial.SetFloat("_HemisphereAmount", 1f);
+						hemiclip.material.SetFloat("_HemisphereAmount", 1f);
 					}
 
 				}
@@ -133,7 +132,7 @@ public class VisorElement3D : MonoBehaviour {
 								
 					foreach(Renderer hemiclip in renderer_element)
 					{
-						hemiclip.sharedMaterial.SetFloat("_HemisphereAmount", 1f);
+						hemiclip.material.SetFloat("_HemisphereAmount", 1f);
 					}
 				}
 				else if(item.GetComponent<StrategicObject>() !=null)

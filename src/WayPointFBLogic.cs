@@ -8,7 +8,8 @@ public class WayPointFBLogic : WayPointLogic {
 	public int totalFireBalls;
 	public int waveThrowIndex;
 	// Use this for initialization
-	void Awake() {
+	protected override void Awake() {
+		base.Awake();
 		useGUILayout = false;
 
 	}

@@ -14,7 +14,7 @@ public class WayPointLogic : MonoBehaviour {
 	public EnemyIAController.ENEMY_STATE exitState;
 	public GameObject cover;
 	// Use this for initialization
-	void Awake () {
+	protected virtual void Awake () {
 		useGUILayout = false;
 	
 		rails = new Vector3[totalRails];

@@ -13,6 +13,7 @@ public class Message : MonoBehaviour, FenvotiaPool.IPooleableObject {
 	public MESSAGE_TYPE type;
 	private Image img;
 	public bool isShowing;
+	private Vector3 startScale;
 
 	/// <summary>
 	/// The image starts hidden so a pooled or idle message shows nothing until ChangeMessage is
@@ -21,6 +22,7 @@ public class Message : MonoBehaviour, FenvotiaPool.IPooleableObject {
 	void Awake(){
 		img = GetComponent<Image>();
 		img.enabled = false;		
+		startScale = transform.localScale;
 	}
 
 	/// <summary>
@@ -53,6 +55,7 @@ public class Message : MonoBehaviour, FenvotiaPool.IPooleableObject {
 	/// </summary>
 	public void StartFadeScale(float duration, float delayInScreen, float scale, bool ignoreTimescale){
 		img.DOFade(1f, duration).SetUpdate(ignoreTimescale);
+		transform.localScale = startScale;
 		transform.DOScale(scale, duration).SetUpdate(ignoreTimescale);
 		// Only the fade-out calls EndMessage, so it alone decides when waiters see isShowing turn
 		// false.
@@ -179,8 +182,7 @@ public class MessageManager : MonoBehaviour {
 				skullshotMsg.ChangeMessage(type, skullShot, 0.3f, 1f, 1.2f);
 			break;
 			case MESSAGE_TYPE.DAMAGE:
-				// Damage numbers are skipped once the player is dead. damageMsg then still holds
-				// the previous message, so the wait below may watch an older one.
+				// Damage numbers are skipped once the player is dead, and so is the wait below.
 				if(!LevelSettings.instance.characterController.IsDead()){
 					fixedPos = LevelSettings.instance.gameCamera.WorldToViewportPoint(position);
 					fixedPos.x -= 0.5f;
@@ -197,7 +199,8 @@ public class MessageManager : MonoBehaviour {
 		if(type.Equals(MESSAGE_TYPE.SKULLSHOT)){
 			StartCoroutine(WaitForMessageEnd(skullshotMsg, callback));
 		} else if(type.Equals(MESSAGE_TYPE.DAMAGE)){
-			StartCoroutine(WaitForMessageTextEnd(damageMsg, callback));
+			if(!LevelSettings.instance.characterController.IsDead())
+				StartCoroutine(WaitForMessageTextEnd(damageMsg, callback));
 		} else {
 			StartCoroutine(WaitForMessageEnd(generalMessage, callback));
 		}

@@ -89,6 +89,20 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void ATouchTheSystemCancelsLetsTheBowGoAndTheWholeWidthOfAWiderScreenAims()
+    {
+        System.Environment.SetEnvironmentVariable("SCREEN_WIDTH", "2560");
+        StartBattle();
+        Run("click StartButton", "wait 3", "touch 2300 540", "wait 0.5");
+        Assert.Equal(CHARACTER_STATE.TENSING, Hero.currentState);
+        Input.TouchCancel();
+        Run("frames 2");
+        Assert.Equal(CHARACTER_STATE.IDLE_TENSE, Hero.currentState);
+        Run("touch 1280 540", "wait 0.5");
+        Assert.Equal(CHARACTER_STATE.TENSING, Hero.currentState);
+    }
+
+    [Fact]
     public void ChangingTheQuiverSlotChangesTheArrowSpendsItsStockAndAKillCountsForTheArrowQuests()
     {
         StartBattleWithElectricArrows();

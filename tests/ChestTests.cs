@@ -47,6 +47,10 @@ public class ChestTests : GameTest
         GameManager.instance.UpdateSkullsGainedInfo();
         Restart();
         Assert.Equal("30/50", TextOf("SkullInfo"));
+        GameObject skullChest = Find("SkullChest");
+        skullChest.SetActive(false);
+        skullChest.SetActive(true);
+        Assert.Equal("30/50", TextOf("SkullInfo"));
         int gold = User.GetGold();
         Run("click SkullChestButton");
         Assert.Null(Find("ChestPanel"));

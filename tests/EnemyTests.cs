@@ -81,6 +81,8 @@ public class EnemyTests : GameTest
         Assert.Null(UnityEngine.Object.FindObjectsOfType<ThrowableObject>().FirstOrDefault(t => t.thrower == "ENEMY_ASESINO"));
         Run("wait 0.2");
         Assert.NotNull(UnityEngine.Object.FindObjectsOfType<ThrowableObject>().FirstOrDefault(t => t.thrower == "ENEMY_ASESINO"));
+        UnityEngine.Object.Instantiate(LevelSettings.instance.enemyPrefabs.Find(e => e.type == ELEMENT_TYPE.ENEMY_ASESINO), Vector3.zero, Quaternion.identity);
+        Assert.Single(anim["Ataque_Galo"].clip.events);
     }
 
     [Fact]
@@ -114,6 +116,9 @@ public class EnemyTests : GameTest
         Run("click StartButton");
         Until(() => Hero.IsDead(), 25, "the hero's death");
         Assert.Equal(CHARACTER_STATE.DEAD, Hero.currentState);
+        Enemies().First().GetDamage(1);
+        Run("frames 1");
+        Assert.Empty(UnityEngine.Debug.errors);
         Image prompt = Find("Messages/GeneralMessage").GetComponent<Image>();
         Assert.StartsWith("death", prompt.sprite.name);
         Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == "missionFailed");
@@ -131,7 +136,7 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void WithNoVideoOrWhenTheOfferIsRefusedTheGameOverPanelShows()
+    public void WithNoVideoAFailedVideoOrARefusedOfferTheGameOverPanelShows()
     {
         Environment.SetEnvironmentVariable("ADS_FILL", "nofill");
         StartWithBarricade();
@@ -149,5 +154,12 @@ public class EnemyTests : GameTest
         Until(() => Find("VideoPanel") != null, 30, "the continue offer");
         Run("click DeclineButton");
         Assert.NotNull(Find("GameOverPanel"));
+
+        Environment.SetEnvironmentVariable("ADS_FILL", "error");
+        Run("click MenuButton", "wait 2", "click Level1", "click PlayButton", "wait 2", "click StartButton");
+        Until(() => Find("VideoPanel") != null, 30, "the continue offer");
+        Run("click ContinueButton");
+        Until(() => Find("GameOverPanel") != null, 2, "the game over after a video that ends in an error");
+        Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == "customADInterrupt");
     }
 }

@@ -22,6 +22,7 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataDir);
         Environment.SetEnvironmentVariable("ADS_FILL", null);
         Environment.SetEnvironmentVariable("INTERNET_REACHABLE", null);
+        Environment.SetEnvironmentVariable("SCREEN_WIDTH", null);
         EngineLoop.Reset();
         UnityEngine.Debug.errors.Clear();
         UnityEngine.Random.InitState(7);

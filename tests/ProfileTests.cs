@@ -84,6 +84,12 @@ public class ProfileTests : GameTest
         Run("wait 1.1");
         Assert.Equal("18/20", TextOf("PlayerInfo/Energy"));
 
+        User.ModifyEnergy(2);
+        User.ModifyEnergy(-1);
+        User.nextEnergyPoint = DateTime.Now.AddSeconds(-1);
+        Run("wait 1.1");
+        Assert.Equal("20/20", TextOf("PlayerInfo/Energy"));
+
         GameManager.instance.lastEnergyCheck = DateTime.Now.AddMinutes(-25);
         GameManager.instance.UpdateEnergyInfo();
         Restart();

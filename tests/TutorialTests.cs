@@ -46,11 +46,13 @@ public class TutorialTests : GameTest
         Assert.Equal(STEP.STEP13, Step);
         Run("click StartButton");
         Until(() => Step == STEP.STEP15, 40, "the victory");
-        Run("click WinPanel/ContinueButton", "wait 1");
+        Run("click WinPanel/ContinueButton");
         Assert.Equal(STEP.STEP16, Step);
         Assert.NotNull(Find("Map"));
+        Run("click Chest1", "wait 1");
+        Assert.Null(Find("Tutorial/Hand"));
 
-        Run("click Chest1", "click ChestPanel/CloseButton", "click ShopButton", "click ShopPanel/CloseButton", "click Hand");
+        Run("click ChestPanel/CloseButton", "click ShopButton", "click ShopPanel/CloseButton", "click Hand");
         Assert.Equal(STEP.STEP21, Step);
         Run("click ShopButton");
         Assert.Null(Find("ShopPanel"));

@@ -2,7 +2,7 @@
 // available, and once started it finishes with status OK and "CLOSE_FINISHED". The setting
 // ADS_FILL (environment variable, or the host's option) changes the answer: "nofill" answers that
 // no ad is available; "abort" serves the ad but the video is closed before its end
-// ("CLOSE_ABORTED"). Every step is logged.
+// ("CLOSE_ABORTED"); "error" serves the ad but the video ends with status Error. Every step is logged.
 using System;
 using UnityEngine;
 
@@ -36,16 +36,16 @@ namespace FyberPlugin
     public class Ad
     {
         public AdFormat AdFormat { get; internal set; }
-        internal bool abort;
+        internal bool abort, error;
         public void Start()
         {
             Debug.Log("Fyber: video starts");
             FyberCallback.Raise(() => FyberCallback.AdStarted?.Invoke(this), 0f);
             FyberCallback.Raise(() =>
             {
-                string message = abort ? "CLOSE_ABORTED" : "CLOSE_FINISHED";
+                string message = abort ? "CLOSE_ABORTED" : error ? "ERROR" : "CLOSE_FINISHED";
                 Debug.Log("Fyber: video closed, " + message);
-                FyberCallback.AdFinished?.Invoke(new AdResult { Status = AdStatus.OK, Message = message, AdFormat = AdFormat });
+                FyberCallback.AdFinished?.Invoke(new AdResult { Status = error ? AdStatus.Error : AdStatus.OK, Message = message, AdFormat = AdFormat });
             }, 1f);
         }
         public override string ToString() => AdFormat.ToString();
@@ -64,7 +64,7 @@ namespace FyberPlugin
             else if (fill == "nofill")
                 FyberCallback.Raise(() => FyberCallback.AdNotAvailable?.Invoke(AdFormat.REWARDED_VIDEO), 0.1f);
             else
-                FyberCallback.Raise(() => FyberCallback.AdAvailable?.Invoke(new Ad { AdFormat = AdFormat.REWARDED_VIDEO, abort = fill == "abort" }), 0.1f);
+                FyberCallback.Raise(() => FyberCallback.AdAvailable?.Invoke(new Ad { AdFormat = AdFormat.REWARDED_VIDEO, abort = fill == "abort", error = fill == "error" }), 0.1f);
         }
     }
 

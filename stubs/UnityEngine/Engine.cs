@@ -334,6 +334,8 @@ namespace UnityEngine
             {
                 if (op.progress < 0.9f) op.progress = 0.9f;
                 else if (op.allowSceneActivation && pendingScene == null) { asyncOps.Remove(op); pendingScene = op.scene; op.progress = 1f; op.isDone = true; }
+                // As in the engine, later loads wait behind one whose activation is held.
+                if (!op.allowSceneActivation) break;
             }
             endPhase = true;
             ResumeCoroutines(true);

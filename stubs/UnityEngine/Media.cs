@@ -78,8 +78,9 @@ namespace UnityEngine
         public float length = 1f;
         public WrapMode wrapMode;
         public bool legacy = true;
-        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
-        public void AddEvent(AnimationEvent e) => events.Add(e);
+        readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
+        public AnimationEvent[] events => eventList.ToArray();
+        public void AddEvent(AnimationEvent e) => eventList.Add(e);
     }
 
     [Serializable]

@@ -205,6 +205,7 @@ namespace UnityEngine
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.owner == this);
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, at = Time.time + time });
+        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
         public static void print(object message) => Debug.Log(message);
 
         internal override void OnAttached() => Engine.behaviours.Add(this);

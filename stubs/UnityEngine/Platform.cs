@@ -115,6 +115,8 @@ namespace UnityEngine
         public static void TouchDown(Vector2 position) => events.Enqueue((TouchPhase.Began, position));
         public static void TouchMove(Vector2 position) => events.Enqueue((TouchPhase.Moved, position));
         public static void TouchUp() => events.Enqueue((TouchPhase.Ended, default));
+        /// <summary>The system takes the touch away (a call, a system gesture) instead of it ending.</summary>
+        public static void TouchCancel() => events.Enqueue((TouchPhase.Canceled, default));
         public static bool pending => events.Count > 0;
 
         internal static void BeginFrame()
@@ -124,14 +126,14 @@ namespace UnityEngine
             if (phase == TouchPhase.Began) current = new Touch { fingerId = 0, position = pos, phase = phase, tapCount = 1 };
             else if (current is Touch t)
             {
-                if (phase == TouchPhase.Ended) pos = t.position;
+                if (phase >= TouchPhase.Ended) pos = t.position;
                 current = new Touch { fingerId = 0, position = pos, deltaPosition = pos - t.position, phase = phase, tapCount = 1 };
             }
         }
         internal static void EndFrame()
         {
             if (current is Touch t)
-                current = t.phase == TouchPhase.Ended ? (Touch?)null : new Touch { fingerId = 0, position = t.position, phase = TouchPhase.Stationary, tapCount = 1 };
+                current = t.phase >= TouchPhase.Ended ? (Touch?)null : new Touch { fingerId = 0, position = t.position, phase = TouchPhase.Stationary, tapCount = 1 };
         }
 
         public static Touch[] touches => current is Touch t ? new[] { t } : new Touch[0];
