@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Loading overlay that shows a random tip and enemy icon, waits for the target scene to load, then
-/// either activates it or, before the tutorial is done, loads the tutorial battle directly.
+/// activates it; before the tutorial is done it first records the tutorial battle's analytics.
 /// </summary>
 public class LoadingScreenInit : MonoBehaviour
 {

@@ -587,13 +587,9 @@ public class UserManager : MonoBehaviour
 				GameManager.instance.lastEnergyCheck = System.DateTime.Now;
 				GameManager.instance.UpdateEnergyInfo();
 
+				// At the cap, ModifyEnergy has already hidden the timer and stopped this countdown.
 				if(!IsFullEnergy()){
 					nextEnergyPoint = System.DateTime.Now.AddMinutes(10);
-				}else{
-					if(checkTimeRoutine != null){
-						GUIManagerMenu.instance.playerInfoPanelScript.DeactivateEnergyTimer();
-						StopCoroutine(checkTimeRoutine);
-					}
 				}
 			}
 			
