@@ -51,30 +51,30 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			// Setting DEAD before anything else keeps changeState from starting another clip,
 			// since it has no DEAD branch.
 			this.previousState = EnemyIAController.ENEMY_STATE.DEAD;
-			string name = string.Empty;
+			string animation = string.Empty;
 			// Normal, stun and poison deaths share the general death clip.
 			if (this.typeOfDead == Damage.TYPE.NORMAL || this.typeOfDead == Damage.TYPE.STUN || this.typeOfDead == Damage.TYPE.POISON)
 			{
-				name = "Muerte_01_General_Mediano";
+				animation = "Muerte_01_General_Mediano";
 			}
 			else if (this.typeOfDead == Damage.TYPE.FIRE)
 			{
-				name = "Fatality_Fire_Mediano";
+				animation = "Fatality_Fire_Mediano";
 				base.StartCoroutine(base.PlayEffectFire(3.25f));
 			}
 			else if (this.typeOfDead == Damage.TYPE.ELECTRIC)
 			{
-				name = "Fatality_Electric_Mediano";
+				animation = "Fatality_Electric_Mediano";
 				base.StartCoroutine(base.PlayEffectElectric(1.6f));
 			}
 			else if (this.typeOfDead == Damage.TYPE.ICE)
 			{
-				name = "Fatality_Ice_Mediano";
+				animation = "Fatality_Ice_Mediano";
 				// Ice deaths play the clip directly and go to FROZEN_DEAD instead of DESTROY. That
 				// is why the check below leaves ICE out of the launchAnimation call.
-				this.animationController[name].speed = this.offsetFrozen;
-				this.animationController.CrossFade(name, 0.2f);
-				this.currentAnimation = name;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.enemy.ChangeStateTo(EnemyIAController.ENEMY_STATE.FROZEN_DEAD);
 			}
 			else if (this.typeOfDead == Damage.TYPE.EXPLOSIVE)
@@ -84,7 +84,7 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			if (this.typeOfDead != Damage.TYPE.ICE)
 			{
 				// For every type but ice, the enemy is destroyed once the death clip finishes.
-				base.StartCoroutine(base.launchAnimation(name, delegate
+				base.StartCoroutine(base.launchAnimation(animation, delegate
 				{
 					this.enemy.ChangeStateTo(EnemyIAController.ENEMY_STATE.DESTROY);
 				}, 0.2f));
@@ -103,21 +103,21 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 				this.enemy.ResetTimeMoving();
 			}
 			this.previousState = EnemyIAController.ENEMY_STATE.HIT;
-			string name2 = "Danio_01_General_Mediano";
+			string animation = "Danio_01_General_Mediano";
 			if (this.hitFromTower)
 			{
-				name2 = "Danio_Torre_General_Mediano";
+				animation = "Danio_Torre_General_Mediano";
 				// The tower flag is cleared here, so it applies to one hit only. hitInShield is
 				// not cleared in this class, and the tower check wins when both are set.
 				this.hitFromTower = false;
 			}
 			else if (this.hitInShield)
 			{
-				name2 = "Danio_05_Escudo_General_Mediano";
+				animation = "Danio_05_Escudo_General_Mediano";
 			}
 			// Stays true while the hit clip plays. The callback clears it before changing state.
 			this.waitingReturnAnimation = true;
-			base.StartCoroutine(base.launchAnimation(name2, delegate
+			base.StartCoroutine(base.launchAnimation(animation, delegate
 			{
 				this.waitingReturnAnimation = false;
 				// previousState is HIT at this point, so the HIT branch of changeState chooses the
@@ -145,11 +145,11 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		else if (this.enemy.state == EnemyIAController.ENEMY_STATE.DEFLECT)
 		{
 			this.previousState = EnemyIAController.ENEMY_STATE.DEFLECT;
-			// Integer Random.Range excludes its upper bound, so num is 1 to 9.
-			int num = UnityEngine.Random.Range(1, 10);
+			// Integer Random.Range excludes its upper bound, so roll is 1 to 9.
+			int roll = UnityEngine.Random.Range(1, 10);
 			this.soundController.PlayGroupRandom(3, 1f);
 			string animationInEvent = "Rechazo_03_Samurai";
-			if (num >= 5)
+			if (roll >= 5)
 			{
 				animationInEvent = "Rechazo_03_Samurai";
 			}
@@ -176,20 +176,20 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING)
 			{
-				string text = "Ciclo_Correr_Samurai";
+				string animation = "Ciclo_Correr_Samurai";
 				// Every clip takes its speed from offsetFrozen before it starts, so a clip started
 				// while the enemy is slowed plays at that rate.
-				this.animationController[text].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text, 0.2f);
-				this.currentAnimation = text;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text2 = "Ciclo_Correr_Samurai";
-				this.animationController[text2].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text2, 0.2f);
-				this.currentAnimation = text2;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 		}
@@ -197,43 +197,43 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text3 = "Ciclo_Correr_Samurai";
-				this.animationController[text3].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text3, 0.2f);
-				this.currentAnimation = text3;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING || this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text4 = "Ciclo_Correr_Samurai";
-				this.animationController[text4].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text4, 0.2f);
-				this.currentAnimation = text4;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
 				// The stun clip can start from most previous states, but not from STOP or DEFLECT.
-				string text5 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text5].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text5, 0.2f);
-				this.currentAnimation = text5;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.SPECIAL_MOVE)
 			{
-				string text6 = "Iddle_Samurai";
-				// Integer Random.Range excludes its upper bound, so num is 0 to 98. For example,
+				string animation = "Iddle_Samurai";
+				// Integer Random.Range excludes its upper bound, so roll is 0 to 98. For example,
 				// with percSpecialAnimation = 30 the special clip plays on 30 of 99 rolls, about
 				// 30.3%. A value of 0 never picks it and 99 or more always does.
-				int num = UnityEngine.Random.Range(0, 99);
-				if (num < this.percSpecialAnimation)
+				int roll = UnityEngine.Random.Range(0, 99);
+				if (roll < this.percSpecialAnimation)
 				{
-					text6 = "Especial_General_Mediano";
+					animation = "Especial_General_Mediano";
 				}
-				this.animationController[text6].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text6, 0.2f);
-				this.currentAnimation = text6;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 		}
@@ -270,23 +270,23 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
-				string text7 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text7].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text7, 0.2f);
-				this.currentAnimation = text7;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.SPECIAL_MOVE)
 			{
-				string text8 = "Iddle_Samurai";
-				int num2 = UnityEngine.Random.Range(0, 99);
-				if (num2 < this.percSpecialAnimation)
+				string animation = "Iddle_Samurai";
+				int roll = UnityEngine.Random.Range(0, 99);
+				if (roll < this.percSpecialAnimation)
 				{
-					text8 = "Especial_General_Mediano";
+					animation = "Especial_General_Mediano";
 				}
-				this.animationController[text8].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text8, 0.2f);
-				this.currentAnimation = text8;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 		}
@@ -294,15 +294,15 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.SPECIAL_MOVE)
 			{
-				string text9 = "Iddle_Samurai";
-				int num3 = UnityEngine.Random.Range(0, 99);
-				if (num3 < this.percSpecialAnimation)
+				string animation = "Iddle_Samurai";
+				int roll = UnityEngine.Random.Range(0, 99);
+				if (roll < this.percSpecialAnimation)
 				{
-					text9 = "Especial_General_Mediano";
+					animation = "Especial_General_Mediano";
 				}
-				this.animationController[text9].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text9, 0.2f);
-				this.currentAnimation = text9;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.DESTROY_OBSTACLE)
@@ -333,10 +333,10 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.RUN)
 			{
-				string text10 = "Ciclo_Correr_Samurai";
-				this.animationController[text10].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text10, 0.2f);
-				this.currentAnimation = text10;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.WAIT_FRONT_ENEMY)
@@ -355,10 +355,10 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
-				string text11 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text11].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text11, 0.2f);
-				this.currentAnimation = text11;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
@@ -371,18 +371,18 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING)
 			{
-				string text12 = "Ciclo_Correr_Samurai";
-				this.animationController[text12].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text12, 0.2f);
-				this.currentAnimation = text12;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
-				string text13 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text13].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text13, 0.2f);
-				this.currentAnimation = text13;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.DESTROY_OBSTACLE)
@@ -402,10 +402,10 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text14 = "Ciclo_Correr_Samurai";
-				this.animationController[text14].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text14, 0.2f);
-				this.currentAnimation = text14;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 		}
@@ -414,15 +414,15 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			// After a deflect, only SPECIAL_MOVE is handled.
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.SPECIAL_MOVE)
 			{
-				string text15 = "Iddle_Samurai";
-				int num4 = UnityEngine.Random.Range(0, 99);
-				if (num4 < this.percSpecialAnimation)
+				string animation = "Iddle_Samurai";
+				int roll = UnityEngine.Random.Range(0, 99);
+				if (roll < this.percSpecialAnimation)
 				{
-					text15 = "Especial_General_Mediano";
+					animation = "Especial_General_Mediano";
 				}
-				this.animationController[text15].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text15, 0.2f);
-				this.currentAnimation = text15;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 		}
@@ -430,35 +430,35 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING)
 			{
-				string text16 = "Ciclo_Correr_Samurai";
-				this.animationController[text16].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text16, 0.2f);
-				this.currentAnimation = text16;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text17 = "Ciclo_Correr_Samurai";
-				this.animationController[text17].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text17, 0.2f);
-				this.currentAnimation = text17;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.RUN)
 			{
-				string text18 = "Ciclo_Correr_Samurai";
-				this.animationController[text18].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text18, 0.2f);
-				this.currentAnimation = text18;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
-				string text19 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text19].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text19, 0.2f);
-				this.currentAnimation = text19;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 		}
@@ -466,31 +466,31 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING)
 			{
-				string text20 = "Ciclo_Correr_Samurai";
-				this.animationController[text20].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text20, 0.2f);
-				this.currentAnimation = text20;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.RUN)
 			{
-				string text21 = "Ciclo_Correr_Samurai";
-				this.animationController[text21].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text21, 0.2f);
-				this.currentAnimation = text21;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.SPECIAL_MOVE)
 			{
-				string text22 = "Iddle_Samurai";
-				int num5 = UnityEngine.Random.Range(0, 99);
-				if (num5 < this.percSpecialAnimation)
+				string animation = "Iddle_Samurai";
+				int roll = UnityEngine.Random.Range(0, 99);
+				if (roll < this.percSpecialAnimation)
 				{
-					text22 = "Especial_General_Mediano";
+					animation = "Especial_General_Mediano";
 				}
-				this.animationController[text22].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text22, 0.2f);
-				this.currentAnimation = text22;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.DESTROY_OBSTACLE)
@@ -505,18 +505,18 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text23 = "Ciclo_Correr_Samurai";
-				this.animationController[text23].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text23, 0.2f);
-				this.currentAnimation = text23;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
-				string text24 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text24].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text24, 0.2f);
-				this.currentAnimation = text24;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.WAIT_FRONT_ENEMY)
@@ -531,31 +531,31 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING)
 			{
-				string text25 = "Ciclo_Correr_Samurai";
-				this.animationController[text25].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text25, 0.2f);
-				this.currentAnimation = text25;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.RUN)
 			{
-				string text26 = "Ciclo_Correr_Samurai";
-				this.animationController[text26].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text26, 0.2f);
-				this.currentAnimation = text26;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.SPECIAL_MOVE)
 			{
-				string text27 = "Iddle_Samurai";
-				int num6 = UnityEngine.Random.Range(0, 99);
-				if (num6 < this.percSpecialAnimation)
+				string animation = "Iddle_Samurai";
+				int roll = UnityEngine.Random.Range(0, 99);
+				if (roll < this.percSpecialAnimation)
 				{
-					text27 = "Especial_General_Mediano";
+					animation = "Especial_General_Mediano";
 				}
-				this.animationController[text27].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text27, 0.2f);
-				this.currentAnimation = text27;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.DESTROY_OBSTACLE)
@@ -568,18 +568,18 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text28 = "Ciclo_Correr_Samurai";
-				this.animationController[text28].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text28, 0.2f);
-				this.currentAnimation = text28;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
-				string text29 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text29].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text29, 0.2f);
-				this.currentAnimation = text29;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.WAIT_FRONT_ENEMY)
@@ -594,37 +594,37 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING)
 			{
-				string text30 = "Ciclo_Correr_Samurai";
-				this.animationController[text30].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text30, 0.2f);
-				this.currentAnimation = text30;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.RUN)
 			{
-				string text31 = "Ciclo_Correr_Samurai";
-				this.animationController[text31].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text31, 0.2f);
-				this.currentAnimation = text31;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text32 = "Ciclo_Correr_Samurai";
-				this.animationController[text32].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text32, 0.2f);
-				this.currentAnimation = text32;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
-				string text33 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text33].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text33, 0.2f);
-				this.currentAnimation = text33;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 		}
@@ -632,37 +632,37 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING)
 			{
-				string text34 = "Ciclo_Correr_Samurai";
-				this.animationController[text34].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text34, 0.2f);
-				this.currentAnimation = text34;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.RUN)
 			{
-				string text35 = "Ciclo_Correr_Samurai";
-				this.animationController[text35].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text35, 0.2f);
-				this.currentAnimation = text35;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text36 = "Ciclo_Correr_Samurai";
-				this.animationController[text36].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text36, 0.2f);
-				this.currentAnimation = text36;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.STUN)
 			{
-				string text37 = "Danio_Stun_SIN_ESCUDO_Mediano";
-				this.animationController[text37].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text37, 0.2f);
-				this.currentAnimation = text37;
+				string animation = "Danio_Stun_SIN_ESCUDO_Mediano";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 		}
@@ -670,10 +670,10 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 		{
 			if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING_IN_LINE)
 			{
-				string text38 = "Ciclo_Correr_Samurai";
-				this.animationController[text38].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text38, 0.2f);
-				this.currentAnimation = text38;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
@@ -686,24 +686,24 @@ public class AnimationSamuraiController : AnimationLegionarioRomanoController
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.MOVING)
 			{
-				string text39 = "Ciclo_Correr_Samurai";
-				this.animationController[text39].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text39, 0.2f);
-				this.currentAnimation = text39;
+				string animation = "Ciclo_Correr_Samurai";
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.SPECIAL_MOVE)
 			{
-				string text40 = "Iddle_Samurai";
-				int num7 = UnityEngine.Random.Range(0, 99);
-				if (num7 < this.percSpecialAnimation)
+				string animation = "Iddle_Samurai";
+				int roll = UnityEngine.Random.Range(0, 99);
+				if (roll < this.percSpecialAnimation)
 				{
-					text40 = "Especial_General_Mediano";
+					animation = "Especial_General_Mediano";
 				}
-				this.animationController[text40].speed = this.offsetFrozen;
-				this.animationController.CrossFade(text40, 0.2f);
-				this.currentAnimation = text40;
+				this.animationController[animation].speed = this.offsetFrozen;
+				this.animationController.CrossFade(animation, 0.2f);
+				this.currentAnimation = animation;
 				this.previousState = this.enemy.state;
 			}
 			else if (this.enemy.state == EnemyIAController.ENEMY_STATE.DESTROY_OBSTACLE)

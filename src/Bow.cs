@@ -68,21 +68,16 @@ public class Bow : MonoBehaviour
 
 				public Vector3 updateBowModify (Vector2 v)
 				{
-						Vector3 result = Vector3.zero;
-						// Sway is two waves per axis. 3.14159274f is π as a float, so
-						// angleDelay_x1 = 0.3 gives a 6.67 s period. With the default amplitudes x
-						// stays within ±1.5 and y within ±0.75.
-						float num = Mathf.Cos (this.angleDelay_x1 * Time.time * 3.14159274f) * this.amplitude_x1;
-						float num2 = Mathf.Sin (this.angleDelay_x2 * Time.time * 3.14159274f) * this.amplitude_x2;
-						float num3 = Mathf.Sin (this.angleDelay_y1 * Time.time * 3.14159274f) * this.amplitude_y1;
-						float num4 = Mathf.Cos (this.angleDelay_y2 * Time.time * 3.14159274f) * this.amplitude_y2;
-						float num5 = num + num2;
-						float num6 = num3 + num4;
-						Vector2 to = v + new Vector2 (num5, num6);
+						// Sway is two waves per axis, so angleDelay_x1 = 0.3 gives a 6.67 s period. With
+						// the default amplitudes x stays within ±1.5 and y within ±0.75.
+						float swayX1 = Mathf.Cos (this.angleDelay_x1 * Time.time * Mathf.PI) * this.amplitude_x1;
+						float swayX2 = Mathf.Sin (this.angleDelay_x2 * Time.time * Mathf.PI) * this.amplitude_x2;
+						float swayY1 = Mathf.Sin (this.angleDelay_y1 * Time.time * Mathf.PI) * this.amplitude_y1;
+						float swayY2 = Mathf.Cos (this.angleDelay_y2 * Time.time * Mathf.PI) * this.amplitude_y2;
+						Vector2 to = v + new Vector2 (swayX1 + swayX2, swayY1 + swayY2);
 						// Moves only a deltaTime-scaled share toward the swayed point. At 60 fps
 						// with velocityMove 1 that is about 1.7% per frame. The result has z = 0.
-						result = Vector2.Lerp (v, to, Time.deltaTime * this.velocityMove);
-						return result;
+						return Vector2.Lerp (v, to, Time.deltaTime * this.velocityMove);
 				}
 		}
 
