@@ -158,13 +158,13 @@ public class AnalyticsManager : MonoBehaviour {
 	//EVENTS
 	public void MissionCompleted(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("missionCompleted");
 		AddDefaultParams(ref gameEvent);
 		AddMissionParams(ref gameEvent);
 		AddMissionSpecialParams(ref gameEvent);
 		// This relies on AddMissionParams having just rewritten missionName in persistent data. If
-		// this line moves above line 155, it sends whatever name the previous mission left behind.
+		// this line moves above that call, it sends whatever name the previous mission left behind.
 		gameEvent.AddParam("transactionName", GetString(STRING_PARAMS.missionName));		
 		// Item rewards are added one per entry in currentRewards. If the list is empty, only the
 		// gold entry below is sent as received.
@@ -173,7 +173,7 @@ public class AnalyticsManager : MonoBehaviour {
 		// Gold is added after the items, as a separate virtual currency entry.
 		productsReceived.AddVirtualCurrency("GOLD", "GRIND", GachaManager.instance.goldReward);
 		gameEvent.AddParam("transactionType", "REWARD");
-		gameEvent.AddParam("productsSpent", productsEarned);
+		gameEvent.AddParam("productsSpent", productsSpent);
 		gameEvent.AddParam("productsReceived", productsReceived);
 		RecordEvent (gameEvent);
 	}
@@ -260,7 +260,7 @@ public class AnalyticsManager : MonoBehaviour {
 	}
 	public void CustomADSuccess(AD_TYPES adType){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("customADSuccess");
 		AddDefaultParams(ref gameEvent);	
 		AddAdsParams(ref gameEvent);
@@ -270,7 +270,7 @@ public class AnalyticsManager : MonoBehaviour {
 		switch(adType){
 			case AD_TYPES.CONTINUE_LEVEL:
 				gameEvent.AddParam("transactionType", "OTHER");
-				gameEvent.AddParam("productsSpent", productsEarned);
+				gameEvent.AddParam("productsSpent", productsSpent);
 				gameEvent.AddParam("productsReceived", productsReceived);
 			break;
 			case AD_TYPES.ITEM_EXTRA:
@@ -278,23 +278,23 @@ public class AnalyticsManager : MonoBehaviour {
 				// cases send empty products.
 				AddProduct(GachaManager.instance.extraReward, ref productsReceived);
 				gameEvent.AddParam("transactionType", "REWARD");
-				gameEvent.AddParam("productsSpent", productsEarned);
+				gameEvent.AddParam("productsSpent", productsSpent);
 				gameEvent.AddParam("productsReceived", productsReceived);
 			break;
 			case AD_TYPES.MULTIPLY_GOLD:
 				productsReceived.AddVirtualCurrency("GOLD", "GRIND", GachaManager.instance.extraGoldReward);
 				gameEvent.AddParam("transactionType", "REWARD");
-				gameEvent.AddParam("productsSpent", productsEarned);
+				gameEvent.AddParam("productsSpent", productsSpent);
 				gameEvent.AddParam("productsReceived", productsReceived);
 			break;
 			case AD_TYPES.REFILL_ENERGY:
 				gameEvent.AddParam("transactionType", "REWARD");
-				gameEvent.AddParam("productsSpent", productsEarned);
+				gameEvent.AddParam("productsSpent", productsSpent);
 				gameEvent.AddParam("productsReceived", productsReceived);
 			break;
 			case AD_TYPES.CHANGE_QUEST:
 				gameEvent.AddParam("transactionType", "OTHER");
-				gameEvent.AddParam("productsSpent", productsEarned);
+				gameEvent.AddParam("productsSpent", productsSpent);
 				gameEvent.AddParam("productsReceived", productsReceived);
 			break;
 		}
@@ -320,7 +320,7 @@ public class AnalyticsManager : MonoBehaviour {
 	}
 	public void BuyEnergy(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("buy");
 		AddDefaultParams(ref gameEvent);	
 		// The name joins type, name and amount with underscores. For example, type "ENERGY", name
@@ -328,43 +328,43 @@ public class AnalyticsManager : MonoBehaviour {
 		gameEvent.AddParam("transactionName", GetString(STRING_PARAMS.itemType)+"_"+GetString(STRING_PARAMS.itemName)+"_"+GetInt(INT_PARAMS.productAmount));
 		productsReceived.AddVirtualCurrency("ENERGY", "ENERGY", GetInt(INT_PARAMS.productAmount));
 		// Energy is always recorded as bought with gems, using productCost as the amount.
-		productsEarned.AddVirtualCurrency("GEM", "PREMIUM", GetInt(INT_PARAMS.productCost));
+		productsSpent.AddVirtualCurrency("GEM", "PREMIUM", GetInt(INT_PARAMS.productCost));
 		gameEvent.AddParam ("transactionType", "BUY");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent(gameEvent);
 	}
 	public void BuyGold(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("buy");
 		AddDefaultParams(ref gameEvent);	
 		gameEvent.AddParam("transactionName", GetString(STRING_PARAMS.itemType)+"_"+GetString(STRING_PARAMS.itemName)+"_"+GetInt(INT_PARAMS.productAmount));
 		productsReceived.AddVirtualCurrency("GOLD", "GRIND", GetInt(INT_PARAMS.productAmount));
-		productsEarned.AddVirtualCurrency("GEM", "PREMIUM", GetInt(INT_PARAMS.productCost));
+		productsSpent.AddVirtualCurrency("GEM", "PREMIUM", GetInt(INT_PARAMS.productCost));
 		gameEvent.AddParam ("transactionType", "BUY");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent(gameEvent);
 	}
 	public void BuyChest(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("buy");
 		AddDefaultParams(ref gameEvent);	
 		gameEvent.AddParam("transactionName", "PACKAGE_"+GetString(STRING_PARAMS.itemName));
 		for (int i = 0; i < GachaManager.instance.currentRewards.Count; i++)
 			AddProduct(GachaManager.instance.currentRewards[i], ref productsReceived);
 		productsReceived.AddVirtualCurrency("GOLD", "GRIND", GachaManager.instance.goldReward);
-		productsEarned.AddVirtualCurrency("GEM", "PREMIUM", GetInt(INT_PARAMS.productCost));
+		productsSpent.AddVirtualCurrency("GEM", "PREMIUM", GetInt(INT_PARAMS.productCost));
 		gameEvent.AddParam ("transactionType", "BUY");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent(gameEvent);
 	}
 	public void BuyGems(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		// Real-money purchases use the "transaction" event with receipt fields. In-game purchases
 		// use "buy" without them.
 		GameEvent gameEvent = new GameEvent ("transaction");
@@ -381,15 +381,15 @@ public class AnalyticsManager : MonoBehaviour {
 		productsReceived.AddItem("IAP-"+"GEMS-" + GetInt(INT_PARAMS.progressLevelsCompleted), "ABSTRACT", 1);
 		// The integer amount is converted through the SDK helper according to the purchase
 		// currency code. currencyCode must be set before this call.
-		productsEarned.SetRealCurrency(PurchasesManager.instance.currencyCode, Product<Product>.ConvertCurrency(PurchasesManager.instance.currencyCode, GetInt(INT_PARAMS.realCurrencyAmount)));
+		productsSpent.SetRealCurrency(PurchasesManager.instance.currencyCode, Product<Product>.ConvertCurrency(PurchasesManager.instance.currencyCode, GetInt(INT_PARAMS.realCurrencyAmount)));
 		gameEvent.AddParam ("transactionType", "PURCHASE");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent (gameEvent);
 	}
 	public void BuyStarterPack(){	
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("transaction");
 		AddDefaultParams(ref gameEvent);
 		gameEvent.AddParam("transactionName", "PACKAGE_"+GetString(STRING_PARAMS.itemName));
@@ -408,9 +408,9 @@ public class AnalyticsManager : MonoBehaviour {
 		productsReceived.AddVirtualCurrency("GEM", "PREMIUM", GachaManager.instance.gemsReward);
 		// This works like the gems tag. For example, 5 completed levels give "IAP-STARTER_PACK-5".
 		productsReceived.AddItem("IAP-"+"STARTER_PACK-" + GetInt(INT_PARAMS.progressLevelsCompleted), "ABSTRACT", 1);
-		productsEarned.SetRealCurrency(PurchasesManager.instance.currencyCode, Product<Product>.ConvertCurrency(PurchasesManager.instance.currencyCode, GetInt(INT_PARAMS.realCurrencyAmount)));
+		productsSpent.SetRealCurrency(PurchasesManager.instance.currencyCode, Product<Product>.ConvertCurrency(PurchasesManager.instance.currencyCode, GetInt(INT_PARAMS.realCurrencyAmount)));
 		gameEvent.AddParam ("transactionType", "PURCHASE");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent (gameEvent);
 	}
@@ -420,7 +420,7 @@ public class AnalyticsManager : MonoBehaviour {
 	/// </summary>
 	public void FreeChest(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("cofre_gratis");
 		AddDefaultParams(ref gameEvent);	
 		gameEvent.AddParam("transactionName", "cofre_gratis");
@@ -429,13 +429,13 @@ public class AnalyticsManager : MonoBehaviour {
 		productsReceived.AddVirtualCurrency("GOLD", "GRIND", GachaManager.instance.goldReward);
 		productsReceived.AddVirtualCurrency("GEM", "PREMIUM", GachaManager.instance.gemsReward);
 		gameEvent.AddParam ("transactionType", "REWARD");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent(gameEvent);
 	}
 	public void SkullChest(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("cofre_skull");
 		AddDefaultParams(ref gameEvent);	
 		gameEvent.AddParam("transactionName", "cofre_skull");
@@ -444,13 +444,13 @@ public class AnalyticsManager : MonoBehaviour {
 		productsReceived.AddVirtualCurrency("GOLD", "GRIND", GachaManager.instance.goldReward);
 		productsReceived.AddVirtualCurrency("GEM", "PREMIUM", GachaManager.instance.gemsReward);
 		gameEvent.AddParam ("transactionType", "REWARD");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent(gameEvent);
 	}
 	public void MapChest(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("cofre_mapa");
 		AddDefaultParams(ref gameEvent);	
 		gameEvent.AddParam("transactionName", "cofre_mapa");
@@ -458,13 +458,13 @@ public class AnalyticsManager : MonoBehaviour {
 			AddProduct(GachaManager.instance.currentRewards[i], ref productsReceived);
 		productsReceived.AddVirtualCurrency("GOLD", "GRIND", GachaManager.instance.goldReward);
 		gameEvent.AddParam ("transactionType", "REWARD");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent(gameEvent);
 	}
 	public void QuestChest(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("cofre_quest");
 		AddDefaultParams(ref gameEvent);	
 		gameEvent.AddParam("transactionName", "cofre_quest");
@@ -472,34 +472,34 @@ public class AnalyticsManager : MonoBehaviour {
 			AddProduct(GachaManager.instance.currentRewards[i], ref productsReceived);
 		productsReceived.AddVirtualCurrency("GOLD", "GRIND", GachaManager.instance.goldReward);
 		gameEvent.AddParam ("transactionType", "REWARD");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent(gameEvent);
 	}
 	public void ItemUnlocked(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("desbloqueo");
 		AddDefaultParams(ref gameEvent);
 		gameEvent.AddParam("transactionName", GetString(STRING_PARAMS.itemType)+"_"+GetString(STRING_PARAMS.itemName));
 		// The unlocked item is sent with amount 0. Only its name and type carry meaning here.
 		productsReceived.AddItem(GetString(STRING_PARAMS.itemName), GetString(STRING_PARAMS.itemType), 0);
 		gameEvent.AddParam ("transactionType", "OTHER");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent (gameEvent);
 	}
 	public void ItemUpgraded(){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("upgrade");
 		AddDefaultParams(ref gameEvent);
 		gameEvent.AddParam("transactionName", GetString(STRING_PARAMS.itemType)+"_"+GetString(STRING_PARAMS.itemName));
 		productsReceived.AddItem(GetString(STRING_PARAMS.itemName), GetString(STRING_PARAMS.itemType), 0);
 		// The spent side holds a gold entry of 0.
-		productsEarned.AddVirtualCurrency("GOLD", "GRIND", 0);
+		productsSpent.AddVirtualCurrency("GOLD", "GRIND", 0);
 		gameEvent.AddParam ("transactionType", "OTHER");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent (gameEvent);
 	}
@@ -561,7 +561,7 @@ public class AnalyticsManager : MonoBehaviour {
 	/// </summary>
 	public void QuestClaimed(bool gems = false){
 		Product productsReceived = new Product();
-		Product productsEarned = new Product();
+		Product productsSpent = new Product();
 		GameEvent gameEvent = new GameEvent ("questClaim");
 		AddDefaultParams(ref gameEvent);
 		gameEvent.AddParam(STRING_PARAMS.questKey.ToString(), GetString(STRING_PARAMS.questKey));
@@ -571,7 +571,7 @@ public class AnalyticsManager : MonoBehaviour {
 		else
 			productsReceived.AddVirtualCurrency("GOLD", "GRIND", PersistentDataObject.instance.GetInt(INT_PARAMS.productAmount));
 		gameEvent.AddParam ("transactionType", "REWARD");
-		gameEvent.AddParam ("productsSpent", productsEarned);
+		gameEvent.AddParam ("productsSpent", productsSpent);
 		gameEvent.AddParam ("productsReceived", productsReceived);
 		RecordEvent (gameEvent);
 	}

@@ -46,7 +46,7 @@ public class BowUpgrade : GachaItem
 
         PersistentDataObject.instance.SetString(STRING_PARAMS.itemType, "ARCO");
         // Uses the pre-upgrade level for the item name.
-        PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, level + "-" + bowScript.type); ;
+        PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, level + "-" + bowScript.type);
 
         base.UpgradeItem(lvl);
         bowScript.damageImprove = GachaManager.instance.GetBowUpgrade(lvl);

@@ -62,7 +62,7 @@ public class BracerUpgrade : GachaItem
 
         PersistentDataObject.instance.SetString(STRING_PARAMS.itemType, "BRAZAL");
         // The name uses the level before the upgrade.
-        PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, level + "-" + bracerScript.type); ;
+        PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, level + "-" + bracerScript.type);
 
         base.UpgradeItem(lvl);
 

@@ -186,7 +186,7 @@ public class QuestPanel : MonoBehaviour
             // Información del progreso del quest
             fillTexts[i].text = QuestManager.instance.activeQuests[i-1].quest.progress + "/" + QuestManager.instance.activeQuests[i-1].quest.target;
             // A target of 0 would divide to infinity or NaN in the fill.
-            fillAmounts[i].fillAmount = (float)QuestManager.instance.activeQuests[i-1].quest.progress / (float)QuestManager.instance.activeQuests[i-1].quest.target;
+            fillAmounts[i].fillAmount = (float)QuestManager.instance.activeQuests[i-1].quest.progress / QuestManager.instance.activeQuests[i-1].quest.target;
 
             // Icono de la recompensa
             switch (QuestManager.instance.activeQuests[i-1].quest.rewardType)
@@ -249,7 +249,7 @@ public class QuestPanel : MonoBehaviour
     {
         fillTexts[0].text = QuestManager.instance.allQuests.GetCompletedQuests() + "/" + QuestManager.instance.allQuests.quests.Count;
         // An empty quest list divides by zero here.
-        fillAmounts[0].fillAmount = (float)QuestManager.instance.allQuests.GetCompletedQuests() / (float)QuestManager.instance.allQuests.quests.Count;
+        fillAmounts[0].fillAmount = (float)QuestManager.instance.allQuests.GetCompletedQuests() / QuestManager.instance.allQuests.quests.Count;
 
         switch (QuestManager.instance.allQuests.chestReward)
         {

@@ -103,7 +103,7 @@ public class SkullsChestManager : MonoBehaviour
 
     public float GetSkullsFill()
     {
-        return ((float)skullsGained/(float)maxSkulls);
+        return ((float)skullsGained/maxSkulls);
     }
     #endregion
 

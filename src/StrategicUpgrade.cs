@@ -59,7 +59,7 @@ public class StrategicUpgrade : GachaItem {
 			mushroomSettings = GetComponent<MushroomLogic>();
 		}
 		PersistentDataObject.instance.SetString(STRING_PARAMS.itemType, "TORRE");
-		PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, (level.ToString() + "-" + strategicScript.type.ToString()).ToString());
+		PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, level.ToString() + "-" + strategicScript.type.ToString());
 		base.UpgradeItem(lvl);
 		// The upgrade value means resistance for barricades and damage for barrels and mushrooms.
 		// Other types keep their stats but still use up cards below.

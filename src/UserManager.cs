@@ -668,7 +668,7 @@ public class UserManager : MonoBehaviour
 	}
 
 	public int GetGoldPerGem(int gems){
-		return gems*(int)goldPerGem;
+		return gems*goldPerGem;
 	}
 
 	/// <summary>
@@ -678,9 +678,9 @@ public class UserManager : MonoBehaviour
 	public int GetGemsPerGold(int gold){
 
 
-		int res = gold/(int)goldPerGem;
+		int res = gold/goldPerGem;
 
-		float leftOver = (int)gold%(int)goldPerGem;
+		float leftOver = gold%goldPerGem;
 
 		if(res == 0){
 			return 1;

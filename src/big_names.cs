@@ -382,7 +382,7 @@ public class TowerUpgrade : GachaItem {
 		PersistentDataObject.instance.SetString(STRING_PARAMS.itemType, "TORRE");
 		// The name is recorded with the level before the upgrade, since level is only set after
 		// base.UpgradeItem.
-		PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, (level.ToString() + "-" + towerAttack.damage.damageType).ToString());
+		PersistentDataObject.instance.SetString(STRING_PARAMS.itemName, level.ToString() + "-" + towerAttack.damage.damageType);
 		base.UpgradeItem(lvl);
 		towerAttack.damage.damage = GachaManager.instance.GetTowerUpgrade(lvl, itemInfo);
 		// Each extra attack's damage is the new base damage times its factor, rounded. A base of
