@@ -28,7 +28,6 @@ public class ArrowMultipleSecondary : Arrow
         // Detaches from the bow so physics moves the arrow freely.
         transform.parent = null;
         setOffsetY(LevelSettings.instance.characterController.bowScript.offsetY_general, LevelSettings.instance.characterController.bowScript.offsetY_shot);
-        Vector3 target = LevelSettings.instance.characterController.GetPositionArrow();
         Vector3 dir = (LevelSettings.instance.characterController.GetPositionArrow() - transform.position).normalized;
         body.isKinematic = false;
         trailRenderer.enabled = true;

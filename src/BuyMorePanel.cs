@@ -27,30 +27,30 @@ public class BuyMorePanel : MonoBehaviour {
 		});
 	}
 
-	public void OpenBuyMore(string tit, string quest, int c){
+	public void OpenBuyMore(string titleKey, string questionKey, int c){
 		GUIManagerMenu.instance.OpenBuyMore ();
 		buyMoreButton.gameObject.SetActive (false);
 		buyMoreSmallButton.gameObject.SetActive (false);
 		videoButton.gameObject.SetActive (false);
 		videoRightButton.gameObject.SetActive (false);
-		title.localizedKey = tit;
+		title.localizedKey = titleKey;
 		title.UpdateText ();
-		question.localizedKey = quest;
+		question.localizedKey = questionKey;
 		question.UpdateText ();
 		// Here c is converted with GetGemsPerGold. OpenBuyItem shows c unchanged.
 		cost.text = UserManager.instance.GetGemsPerGold(c).ToString();
 		costSmall.text = cost.text;
 	}
 
-	public void OpenBuyItem(string tit, string quest, int c){
+	public void OpenBuyItem(string titleKey, string questionKey, int c){
 		GUIManagerMenu.instance.OpenBuyMore ();
 		buyMoreButton.gameObject.SetActive (false);
 		buyMoreSmallButton.gameObject.SetActive (false);
 		videoButton.gameObject.SetActive (false);
 		videoRightButton.gameObject.SetActive (false);
-		title.localizedKey = tit;
+		title.localizedKey = titleKey;
 		title.UpdateText ();
-		question.localizedKey = quest;
+		question.localizedKey = questionKey;
 		question.UpdateText ();
 		cost.text = c.ToString();
 		costSmall.text = cost.text;
