@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 7: from the map into a level, ready-aim-go, aiming, shooting and hitting.</summary>
+/// <summary>From the map into a level, ready-aim-go, aiming, shooting and hitting.</summary>
 public class BattleTests : GameTest
 {
     [Fact]

@@ -5,7 +5,7 @@ using DeltaDNA;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: chests, cards, upgrades, equipment and chest videos.</summary>
+/// <summary>Chests, cards, upgrades, equipment and chest videos.</summary>
 public class ChestTests : GameTest
 {
     static UserManager User => UserManager.instance;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 9: enemies, the bracer's skill, death and continue.</summary>
+/// <summary>Enemies, the bracer's skill, death and continue.</summary>
 public class EnemyTests : GameTest
 {
     void StartWithBarricade()

@@ -3,7 +3,7 @@ using DeltaDNA;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 2: the menu, settings, localized text and sound.</summary>
+/// <summary>The menu, settings, localized text and sound.</summary>
 public class MenuTests : GameTest
 {
     [Fact]

@@ -5,7 +5,7 @@ using DeltaDNA;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: the player's profile, energy and the buy-more panel.</summary>
+/// <summary>The player's profile, energy and the buy-more panel.</summary>
 public class ProfileTests : GameTest
 {
     UserManager User => UserManager.instance;

@@ -4,7 +4,7 @@ using DeltaDNA;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: purchases through the billing stand-in, and analytics events.</summary>
+/// <summary>Purchases through the billing stand-in, and analytics events.</summary>
 public class PurchaseTests : GameTest
 {
     [Fact]

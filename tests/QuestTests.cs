@@ -5,7 +5,7 @@ using DeltaDNA;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4: quests and rewarded videos.</summary>
+/// <summary>Quests and rewarded videos.</summary>
 public class QuestTests : GameTest
 {
     static QuestManager Quests => QuestManager.instance;

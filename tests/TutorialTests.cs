@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using STEP = TutorialManager.TUTORIAL_STEPS;
 
-/// <summary>Issue 10: the tutorial, its FTUE landmarks, and the barricade and bracer tutorials.</summary>
+/// <summary>The tutorial, its FTUE landmarks, and the barricade and bracer tutorials.</summary>
 public class TutorialTests : GameTest
 {
     static STEP Step => TutorialManager.instance.currentStep;

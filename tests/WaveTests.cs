@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 8: waves, building, upgrading and selling, and the wave's bookkeeping.</summary>
+/// <summary>Waves, building, upgrading and selling, and the wave's bookkeeping.</summary>
 public class WaveTests : GameTest
 {
     static StageInfo Stage => LevelSettings.instance.stageInfo;
