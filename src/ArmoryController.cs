@@ -268,7 +268,7 @@ public class ArmoryController : MonoBehaviour {
         LoadingScreen.GetInstance().ShowChangeLevelScreen(null, () =>
         {
             // The key includes a leading space, so any reader must use the identical string.
-            PlayerPrefs.SetInt(" UPDATE_MAP", 1);
+            PlayerPrefs.SetInt(PlayerControllerGUI.UPDATE_MAP_PREFFKEY, 1);
             LevelController.GetInstance().LoadLevel();
         }, level, currentArmoryLevel);
     }

@@ -8,7 +8,7 @@ public class ConsumableItemButton : MonoBehaviour
 
     private Text label;
     private RawImage image;
-    private IClickable Contaniner;
+    private IClickable container;
 
     public ObjectGuiInfo Info { get; private set;}
     public int Amount { get; private set; }
@@ -21,7 +21,7 @@ public class ConsumableItemButton : MonoBehaviour
     {        
         Info = info;
         Amount = a;
-        Contaniner = container;
+        this.container = container;
 
         label = GetComponentInChildren<Text>();
         label.enabled = Info.isConsumable;
@@ -79,7 +79,7 @@ public class ConsumableItemButton : MonoBehaviour
 
     public void OnButtonClicked()
     {
-        Contaniner.ItemClicked(this);
+        container.ItemClicked(this);
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ public class ConsumableItemButton : MonoBehaviour
     /// </summary>
     internal void SetContainer(IClickable newContainer)
     {
-        Contaniner = newContainer;
+        container = newContainer;
     }
 
     internal void Select(bool doSelect)

@@ -152,19 +152,19 @@ public class LevelController
 	/// </summary>
 	public int GetStageStars()
 	{
-		var healthScopre = character.GetFinalHealth();
-		var eneyScore =  stageInfo.GetEnemiesLost();
+		var healthScore = character.GetFinalHealth();
+		var enemyScore =  stageInfo.GetEnemiesLost();
 		var points = 0;
-		if(healthScopre>= 0.8f){
+		if(healthScore>= 0.8f){
 			points += 3;
-		}else if(healthScopre < 0.8f && healthScopre >= 0.4f){
+		}else if(healthScore < 0.8f && healthScore >= 0.4f){
 			points += 2;
 		}else{
 			points += 1;
 		}
-		if(eneyScore>= 0.8f){
+		if(enemyScore>= 0.8f){
 			points += 3;
-		}else if(eneyScore < 0.8f && eneyScore >= 0.4f){
+		}else if(enemyScore < 0.8f && enemyScore >= 0.4f){
 			points += 2;
 		}else{
 			points += 1;
