@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 using System;
-using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Shows the battle prompts. The ready, aim and go prompts share one Message, while headshot and

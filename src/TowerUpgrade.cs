@@ -1,9 +1,4 @@
 using UnityEngine;
-using System.Collections;
-using System.Collections.Generic;
-using System;
-using UnityEngine.UI;
-using DG.Tweening;
 
 [RequireComponent(typeof(TowerAttack))]
 public class TowerUpgrade : GachaItem {
