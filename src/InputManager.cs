@@ -95,7 +95,7 @@ public class InputManager : MonoBehaviour {
     void Awake()
     {
         characterController = GetComponent<CharacterController>();
-        modelTransform = transform.Find("Model").transform;
+        modelTransform = transform.Find("Model");
         moveBowDelimeter.setInitPosition(modelTransform.localPosition);
         moveBowDelimeter.setInitRotation(modelTransform.localEulerAngles);
     }
